@@ -286,11 +286,11 @@ namespace v_GForm
 		void d_OpenFile(bool IgnoreSave,string FileName)
 		{
 			OpenFile(IgnoreSave,FileName);
-			// When A.StartFileName is set, the code is no longer treated as the start file and
+			// When AppState.StartFileName is set, the code is no longer treated as the start file and
 			// takes its path from that name.
-			if(A.StartFileName != null){
+			if(AppState.StartFileName != null){
 				G.ccode.isStartFile = false;
-				G.ccode.PathAndName = A.StartFileName;
+				G.ccode.PathAndName = AppState.StartFileName;
 				G.ccode.GetFileNameAndPath();
 			}
 		}

@@ -10,14 +10,7 @@ namespace n_GUIcoder
     using n_MyFileObject; 
     using n_GNote;
     using n_HardModule;
-    using n_MyInterface;
-    using n_MyVariable;
     using n_MidPortList;
-    using n_MidIPort;
-    using n_MyEXP;
-    using n_MyINF;
-    using n_MyIOInterface;
-    using n_StartIns;
     using n_EventIns;
     using n_ForeverIns;
     using n_LoopIns;
@@ -28,25 +21,8 @@ namespace n_GUIcoder
     using n_WaitIns;
     using n_FuncIns;
     using n_UserFunctionIns;
-    using n_ModuleObject;
-    using n_MyMenuItem;
-    using n_CondiLinkPair;
-    using n_POP;
-    using n_GCommon;
-    using n_GNumber;
-    using n_AutoComplete;
-    using n_GBitInput;
-    using n_GBitOutput;
-    using n_GChipPin;
-    using n_BDObject;
-    using n_x_CheckID;
 
-    using n_TextIO;
-    using n_GUICode;
     using n_GUICommon;
-    using n_GUITypeChange;
-    using n_AINCode;
-    using n_StartCore;
     using n_OS;
     using n_ModuleLibPanel;
 

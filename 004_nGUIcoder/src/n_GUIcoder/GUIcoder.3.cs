@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using System.IO;
-using MmTimer;
 using n_MyObjectList;
 using n_GVar;
 using n_HardModule;
@@ -20,17 +19,12 @@ using n_ForeverIns;
 using n_ElseIns;
 using n_EventLink;
 using n_Debug;
-using n_InterString;
 using n_OS;
-using n_VIO;
 using n_Config;
 using n_GUIset;
-using n_SimpleMML;
-using n_PubVar;
-using c_Extend;
 using System.Collections.Generic;
 using c_MyObjectSet;
-using G;
+using static G;
 
 namespace n_GUIcoder
 {

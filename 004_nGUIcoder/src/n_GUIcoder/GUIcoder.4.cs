@@ -529,7 +529,7 @@ namespace n_GUIcoder
                 if (os_type == OS_Type.DRIVER_TASK)
                 {
                     flow += "\t\tOS" + ChipIndex + ".Schedule();\n";
-                    if (n_GUIcoder.G.DebugMode)
+                    if (G.DebugMode)
                     {
                         // Debug values are sent about once per 100 DebugTick counts instead of on
                         // every pass.
@@ -557,7 +557,7 @@ namespace n_GUIcoder
         /// </summary>
         private static string GetModuleMember()
         {
-            n_ImagePanel.ImagePanel t = n_GUIcoder.G.CGPanel;
+            n_ImagePanel.ImagePanel t = G.CGPanel;
             n_MyObjectList.MyObjectList myModuleList = t.myModuleList;
             n_MyObject.MyObject[] List = myModuleList.ModuleList;
             string flow = "";

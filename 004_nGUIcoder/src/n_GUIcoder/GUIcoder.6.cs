@@ -5,8 +5,6 @@ using n_OS;
 using n_Config;
 using n_HardModule;
 using n_UIModule;
-using n_ResourceDef;
-using n_MyFile;
 using n_MyObject;
 using n_MyObjectList;
 
@@ -26,7 +24,7 @@ namespace n_GUIcoder
             string ret = null;
             for (int i = 0; i < a.PORTList.Length; i++)
             {
-                PORT p = a.PORTList[i];
+                n_HardModule.Port p = a.PORTList[i];
                 if (p.FuncName == ",GND,") continue;
                 if (p.FuncName == ",VCC,") continue;
                 if (p.FuncName == ",VCC3.3V,") continue;
@@ -102,7 +100,7 @@ namespace n_GUIcoder
             // Every unconnected ZWire is an error. There is no "mbb" exemption here.
             for (int i = 0; i < a.ZWireList.Length; i++)
             {
-                PORT p = a.ZWireList[i];
+                n_HardModule.Port p = a.ZWireList[i];
                 if (p.ClientType == "MASTER") continue;//master
                 if (p.FuncName == ",POWER,") continue;
                 if ((p.TargetPort == null) && (p.TargetModule == null))

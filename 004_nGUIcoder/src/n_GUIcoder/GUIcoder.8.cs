@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 
-using n_BitmapCoder;
 using c_MyObjectSet;
 using n_MyObjectList;
 using n_UIModule;
@@ -9,9 +8,6 @@ using n_HardModule;
 using n_MyFileObject;
 using n_ValueSet;
 
-using n_SG_MyControl;
-using n_SG_MyBitmapBox;
-using n_SG_MySprite;
 
 namespace n_GUIcoder
 {

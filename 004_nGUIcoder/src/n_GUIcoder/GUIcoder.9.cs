@@ -3,10 +3,7 @@ using System.Drawing.Drawing2D;
 using n_MyObjectList;
 using n_MyFileObject;
 using n_OS;
-using n_MyUserModuleList;
-using n_MyLinkList;
 using System.Windows.Forms;
-using c_IIC;
 namespace n_GUIcoder
 {
     public static partial class GUIcoder

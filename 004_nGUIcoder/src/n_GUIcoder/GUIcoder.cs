@@ -9,21 +9,16 @@ using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 
 using n_HardModule;
-using n_8b;
-using n_port;
 using n_MidPortList;
 using n_MyObject;
 using n_GVar;
-using n_CS;
 using n_ImagePanel;
-using n_ModuleControlPanel;
 using n_MyIns;
 using n_UserModule;
 using n_UIModule;
 using NPinyin;
 using n_GNote;
 using n_GUIset;
-using n_CommonClientModule;
 
 namespace n_GUIcoder
 {
@@ -74,13 +69,7 @@ namespace n_GUIcoder
         public static string ErrorMessage = null;
         public static MyObject ErrorObject = null;
 
-        enum OS_Type
-        {
-            FPGA,
-            Stm32,
-            OTHER,
-        };
-        static OS_Type os_type = OS_Type.OTHER;
+        static OS_Type os_type = OS_Type.NONE;
 
         //组件文件只允许反序列化字符串和图片类型
         sealed class ModuleFileBinder : SerializationBinder

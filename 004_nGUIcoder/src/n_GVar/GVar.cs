@@ -1,12 +1,9 @@
 using System;
 using System.Drawing;
 using n_MyObject;
-using n_MouseComponent;
 using n_GUIset;
-using n_Random;
 using System.Drawing.Drawing2D;
 using n_Shape;
-using n_MyString;
 using System.Windows.Forms;
 using n_VarPanel;
 using n_UserModule;

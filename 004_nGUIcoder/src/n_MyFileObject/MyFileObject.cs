@@ -3,11 +3,9 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using n_MyObject;
-using n_DataInfo;
 using n_Debug;
 using n_MainSystemData;
 using n_GUIcoder;
-using n_SolutionListControl;
 
 
 namespace n_MyFileObject

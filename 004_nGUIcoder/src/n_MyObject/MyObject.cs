@@ -3,11 +3,9 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using n_MyPanel;
-using n_MyPort;
 using n_ImagePanel;
 using n_GUIset;
 using n_MyObjectList;
-using n_MyError;
 using n_GVar;
 
 namespace n_MyObject

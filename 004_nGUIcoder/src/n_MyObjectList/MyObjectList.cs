@@ -13,7 +13,6 @@ using n_OS;
 using n_MyFileObject;
 using n_MyIns;
 using n_MainSystemData;
-using n_MyFrm;
 using n_MidPortList;
 
 using n_GVar;

@@ -4,10 +4,7 @@ using System.Drawing.Drawing2D;
 using n_MyObjectList;
 using n_MyFileObject;
 using n_ImagePanel;
-using n_MyWire;
-using n_MyUni;
 using n_UserModule;
-using n_MyUserModuleList;
 namespace n_Shape
 {
     static class Shape

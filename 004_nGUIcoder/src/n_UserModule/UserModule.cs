@@ -1,9 +1,6 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using n_MyUserModule;
-using n_DllStruct;
-using n_ModuleRun;
 namespace n_UserModule
 {
     public class UserModule

@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.Drawing.Imaging;
 
-using n_MyError;
 
 namespace n_UserModule
 {

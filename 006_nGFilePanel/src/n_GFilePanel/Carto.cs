@@ -53,9 +53,9 @@ namespace n_GFilePanel
             // 载入文件
             // 文件载入-----------------------------------------------------------------------
             ccode = new CCode(vFilePath);
-            // GForm.SaveAsFile reads GlobalState.ccode, so it must point at the project of the
+            // GForm.SaveAsFile reads G.ccode, so it must point at the project of the
             // current panel.
-            GlobalState.ccode = ccode;
+            G.ccode = ccode;
             GPanel.LoadModule(ccode.GUItext);
 
             // Recorded after LoadModule so that the first entry holds the loaded content.
@@ -150,32 +150,32 @@ namespace Launcher
         /// </summary>
         static public void FileExternNameReg_Linkboy()
         {
-            string APath = OsSettings.SystemRoot + OsSettings.USER + ".exe";
+            string APath = n_OS.OS.SystemRoot + n_OS.OS.USER + ".exe";
 
-            bool isSaved = n_FileType.FileType.isSaveRegFileType(APath, "." + OsSettings.LinkboyFile);
+            bool isSaved = n_FileType.FileType.isSaveRegFileType(APath, "." + n_OS.OS.LinkboyFile);
             if (isSaved == false)
             {
                 ShowFirstMessage();
-                string tmpCnC = "为了用户可以直接双击打开项目文件(." + OsSettings.LinkboyFile + ")并进行编辑,\n";
+                string tmpCnC = "为了用户可以直接双击打开项目文件(." + n_OS.OS.LinkboyFile + ")并进行编辑,\n";
                 tmpCnC += "系统将会关联此类文件的打开方式为:\n " + APath;
-                if (GlobalState.NotLinkboy == false)
+                if (G.NotLinkboy == false)
                 {
                     MessageBox.Show(tmpCnC);
                 }
-                bool Result = n_FileType.FileType.SaveRegFileType(APath, "." + OsSettings.LinkboyFile);
+                bool Result = n_FileType.FileType.SaveRegFileType(APath, "." + n_OS.OS.LinkboyFile);
                 // A failed registration does not stop startup; the user is told to run as
                 // administrator or set the association by hand.
                 if (Result == false)
                 {
-                    tmpCnC = "关联[." + OsSettings.LinkboyFile + "]文件打开方式时失败, 请您右键选择\"以管理员身份运行\"打开此软件完成此关联操作\n";
-                    tmpCnC = tmpCnC + "或者您也可以手工设置[." + OsSettings.LinkboyFile + "]后缀名文件的打开方式为 " + OsSettings.USER + ".exe";
+                    tmpCnC = "关联[." + n_OS.OS.LinkboyFile + "]文件打开方式时失败, 请您右键选择\"以管理员身份运行\"打开此软件完成此关联操作\n";
+                    tmpCnC = tmpCnC + "或者您也可以手工设置[." + n_OS.OS.LinkboyFile + "]后缀名文件的打开方式为 " + n_OS.OS.USER + ".exe";
                     MessageBox.Show(tmpCnC);
                 }
             }
         }
         static public void FileExternNameReg_Remo()
         {
-            string VexFile = OsSettings.SystemRoot + "remo-base.exe";
+            string VexFile = n_OS.OS.SystemRoot + "remo-base.exe";
 
             bool isSaved = n_FileType.FileType.isSaveRegFileType(VexFile, ".vex");
             if (isSaved == false)
@@ -183,7 +183,7 @@ namespace Launcher
                 ShowFirstMessage();
                 string tmpCnC = "为了用户可以直接双击运行vex作品文件(.vex),\n";
                 tmpCnC = tmpCnC + "系统将会关联此类文件的打开方式为:\n " + VexFile;
-                if (GlobalState.NotLinkboy == false)
+                if (G.NotLinkboy == false)
                 {
                     MessageBox.Show(tmpCnC);
                 }
@@ -199,7 +199,7 @@ namespace Launcher
 
         static public void FileExternNameReg_Iny()
         {
-            string VexFile = OsSettings.SystemRoot + "MusicBox.exe";
+            string VexFile = n_OS.OS.SystemRoot + "MusicBox.exe";
 
             bool isSaved = n_FileType.FileType.isSaveRegFileType(VexFile, ".iny");
             if (isSaved == false)
@@ -207,7 +207,7 @@ namespace Launcher
                 ShowFirstMessage();
                 string tmpCnC = "为了用户可以直接双击打开音乐简谱旋律文件(.iny),\n";
                 tmpCnC = tmpCnC + "系统将会关联此类文件的打开方式为:\n " + VexFile;
-                if (GlobalState.NotLinkboy == false)
+                if (G.NotLinkboy == false)
                 {
                     MessageBox.Show(tmpCnC);
                 }
@@ -229,8 +229,8 @@ namespace Launcher
         {
             if (FirstRun == true)
             {
-                string vName = OsSettings.USER;
-                if (GlobalState.NotLinkboy == false)
+                string vName = n_OS.OS.USER;
+                if (G.NotLinkboy == false)
                 {
                     string Info = vName + "用户您好! 系统检测到您是首次安装并运行" + vName + "软件(或者您刚刚安装了更高的版本),";
                     Info = Info + "为了更好地提升软件的用户体验, 接下来将会执行一些文件关联操作, 您只需依次点击 <确定> 按钮即可.";
@@ -267,8 +267,8 @@ namespace Launcher
                 {
                     AppState.isGForm = true;
 
-                    OsSettings.DefaultUser = "Carto";
-                    OsSettings.DefaultUserFile = "ca";
+                    n_OS.OS.DefaultUser = "Carto";
+                    n_OS.OS.DefaultUserFile = "ca";
 
                     // 初始化GForm窗体
                     // =-======================================
