@@ -711,9 +711,9 @@ namespace n_VM
 
 		static void 返回()
 		{
-			// With SP at or beyond BASE_LENGTH the program ends instead of popping a return
-			// address.
-			if(SP>=BASE_LENGTH)
+			// With the stack empty (SP at its reset value) the program ends instead of popping a
+			// return address.
+			if(SP>=BASE_LENGTH-1)
 			{
 				isQuit = true;
 				return;
@@ -743,7 +743,7 @@ namespace n_VM
 		{
 			isInterrupt = false;
 
-			if(SP>=BASE_LENGTH)
+			if(SP>=BASE_LENGTH-1)
 			{
 				isQuit = true;
 				EA = true ;
