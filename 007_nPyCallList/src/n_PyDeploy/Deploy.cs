@@ -274,6 +274,7 @@ namespace n_PyDeploy
                 {
                     n_PyET.ET.WriteParseError(int.Parse(n_PyParseNet.ParseNet.NodeSet[Index][1]), "return 语句缺少返回值");
                 }
+                AddCode("return;\n", VarLevel);
             }
             else
             {
@@ -290,7 +291,7 @@ namespace n_PyDeploy
                 {
                     return;
                 }
-                AddCode(expcode + "\n", VarLevel);
+                AddCode("return " + expcode + ";\n", VarLevel);
             }
         }
 

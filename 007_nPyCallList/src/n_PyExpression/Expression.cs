@@ -78,7 +78,7 @@ namespace n_PyExpression
             //申请空间
             if (n_PyParseNet_inside.WordType.isIdentifier(left_exp) && OPT_Op == "=")
             {
-                if (n_PyVarList.VarList.CanDefineStatic(left_exp) && n_PyVarList.VarList.CanDefineLocal(n_PyDeploy.Deploy.FunctionIndex, left_exp))
+                if (n_PyVarList.VarList.CanDefineStatic(left_exp) && (n_PyDeploy.Deploy.AddMain || n_PyVarList.VarList.CanDefineLocal(n_PyDeploy.Deploy.FunctionIndex, left_exp)))
                 {
                     //赋值就是申请l为变量，r为值
                     //申请空间
