@@ -6,6 +6,8 @@ using n_Decode;
 using n_VM;
 using Xunit;
 
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 public class DecodeVMTests
 {
 	static void Run(string listing)
@@ -22,7 +24,7 @@ public class DecodeVMTests
 	{
 		int n = 0;
 		var t = new Timer { Interval = 100 };
-		t.Tick += (s, e) => { foreach(Form f in Application.OpenForms.Cast<Form>().ToList()) { n++; f.Close(); } };
+		t.Tick += (s, e) => { foreach(Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList()) { n++; f.Close(); } };
 		t.Start();
 		a();
 		t.Dispose();

@@ -22,6 +22,7 @@ using n_timeEXPForm;
 using n_protocolEXPForm;
 using n_StartFile;
 using n_DescriptionForm;
+using n_SG_MyControl;
 using n_ModuleLibPanel;
 using n_CCode;
 using n_HardModule;

@@ -291,7 +291,7 @@ namespace n_GUIcoder
             // until placed.
             MyObject.PasteMoveTime = 100;
             // 设置选择移动界面的操作状态值
-            G.CGPanel.SelPanel.SelectState = SelectionPanel.OperationState.CPMM;
+            G.CGPanel.SelPanel.SelectState = n_SelectionPanel.SelectionPanel.OperationState.CPMM;
             // 存在选择
             G.CGPanel.SelPanel.ExistSelect = true;
 

@@ -7,6 +7,9 @@ using n_UIModule;
 using n_HardModule;
 using n_MyFileObject;
 using n_ValueSet;
+using n_SG_MyControl;
+using n_SG_MyBitmapBox;
+using n_SG_MySprite;
 
 
 namespace n_GUIcoder

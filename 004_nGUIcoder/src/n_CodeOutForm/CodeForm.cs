@@ -1,0 +1,8 @@
+using System.Windows.Forms;
+
+namespace n_CodeOutForm
+{
+	public class CodeForm : Form
+	{
+	}
+}

@@ -1,0 +1,8 @@
+using System.Windows.Forms;
+
+namespace n_CodeViewForm
+{
+	public class CodeViewForm : Form
+	{
+	}
+}

@@ -1,0 +1,8 @@
+using System.Windows.Forms;
+
+namespace n_PassForm
+{
+	public class PassForm : Form
+	{
+	}
+}

@@ -1,0 +1,8 @@
+using System.Windows.Forms;
+
+namespace n_SimLocateForm
+{
+	public class SimLocateForm : Form
+	{
+	}
+}

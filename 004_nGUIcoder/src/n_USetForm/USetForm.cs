@@ -1,0 +1,8 @@
+using System.Windows.Forms;
+
+namespace n_USetForm
+{
+	public class USetForm : Form
+	{
+	}
+}

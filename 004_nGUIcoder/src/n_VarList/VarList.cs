@@ -1,0 +1,32 @@
+using System.Collections.Generic;
+
+namespace n_VarList
+{
+	// 编译结果中的静态变量表: 名称 (如 "#.v1") 和在仿真内存中的地址
+	public static class VarList
+	{
+		static List<string> NameList=new List<string>();
+		static List<string> AddrList=new List<string>();
+
+		public static void Clear()
+		{
+			NameList.Clear();
+			AddrList.Clear();
+		}
+		public static void Add(string Name,string Addr)
+		{
+			NameList.Add(Name);
+			AddrList.Add(Addr);
+		}
+		// -1 表示没有这个变量
+		public static int GetStaticIndex(string Name)
+		{
+			return NameList.IndexOf(Name);
+		}
+		// 没有的变量地址为 -1, 仿真时不读它的值
+		public static string GetAddr(int Index)
+		{
+			return Index<0?"-1":AddrList[Index];
+		}
+	}
+}
