@@ -20,7 +20,7 @@ public class BlockTests
 	class TP : ImagePanel
 	{
 		public TP() : base(1200, 800) {}
-		public void Click(int x, int y) { M(x, y); D(x, y); U(x, y); }
+		public new void Click(int x, int y) { M(x, y); D(x, y); U(x, y); }
 		public void D(int x, int y) { OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, x + StartX, y + StartY, 0)); }
 		public void M(int x, int y) { OnMouseMove(new MouseEventArgs(MouseButtons.None, 0, x + StartX, y + StartY, 0)); }
 		public void U(int x, int y) { OnMouseUp(new MouseEventArgs(MouseButtons.Left, 1, x + StartX, y + StartY, 0)); }
@@ -84,6 +84,7 @@ public class BlockTests
 	}
 
 	[Theory]
+	[InlineData(175, "\tforever {\n\t\tOS0.Schedule();\n\t}\n")]
 	[InlineData(235, "\tloop( @NULL  ) {\n\t}\n")]
 	[InlineData(295, "\twhile( @NULL  ) {\n\t}\n")]
 	[InlineData(355, "\tif( @NULL  ) {\n\t}\n")]
@@ -144,7 +145,7 @@ public class BlockTests
 		for (int i = 1; i <= 6; i++) p.M(lo.SX + 20, lo.SY + 5 + i);
 		p.M(p.myRecycler.X + 10 - p.StartX, p.myRecycler.Y + 10 - p.StartY);
 		p.U(p.myRecycler.X + 10 - p.StartX, p.myRecycler.Y + 10 - p.StartY);
-		Assert.Empty(p.myModuleList.ModuleList.OfType<MyIns>().Where(i => !(i is EventIns) && !(i.PreIns == ev && i is CondiEndIns)));
+		Assert.DoesNotContain(p.myModuleList.ModuleList.OfType<MyIns>(), i => !(i is EventIns) && !(i.PreIns == ev && i is CondiEndIns));
 		Assert.Same(ev.InsEnd, ev.NextIns);
 	}
 

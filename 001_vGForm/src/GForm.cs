@@ -170,9 +170,8 @@ namespace v_GForm
 				if(!NewName.ToLower().EndsWith("."+OS.LinkboyFile)){
 					NewName = NewName+"."+OS.LinkboyFile;
 				}
-				// The new project starts as a copy of the start file. File.Copy without overwrite
-				// throws if NewName already exists.
-				System.IO.File.Copy(n_StartFile.StartFile.SFile,NewName);
+				// The new project starts as a copy of the start file; the dialog has confirmed an overwrite.
+				System.IO.File.Copy(n_StartFile.StartFile.SFile,NewName,true);
 				OpenFile(false,NewName);
 			}
 		}

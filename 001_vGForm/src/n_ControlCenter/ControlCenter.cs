@@ -11,13 +11,17 @@ namespace n_ControlCenter
 		//下载前释放串口
 		public static D_UseSerialPort deleUseSerialPort;
 		
-		//生成代码后检查错误, 有错误时返回false
+		//生成代码 (GUIcoder 不清除上次的警告)
+		static string Generate()
+		{
+			n_Debug.Warning.WarningMessage = null;
+			return G.CGPanel.VarToText();
+		}
+		
+		//生成代码后检查错误, 有错误时返回false; 警告要用户确认后再继续
 		static bool NoError()
 		{
-			if(n_Debug.Warning.WarningMessage != null) {
-				G.FlashBox.Run(n_Debug.Warning.WarningMessage);
-				n_Debug.Warning.WarningMessage = null;
-			}
+			if(n_Debug.Warning.WarningMessage != null) System.Windows.Forms.MessageBox.Show(n_Debug.Warning.WarningMessage, "注意");
 			if(!GUIcoder.ExistError && n_Debug.Warning.ErrorMessage == null) return true;
 			G.FlashBox.Run(GUIcoder.ErrorMessage ?? n_Debug.Warning.ErrorMessage ?? "程序中有错误");
 			return false;
@@ -27,7 +31,7 @@ namespace n_ControlCenter
 		{
 			if(G.SimulateMode) StopSim();
 			GUIcoder.isAuto = true;
-			string code = G.CGPanel.VarToText();
+			string code = Generate();
 			//保存时生成的代码和下载的相同
 			bool ok = NoError() && G.ccode.Save();
 			GUIcoder.isAuto = false;
@@ -36,7 +40,7 @@ namespace n_ControlCenter
 			G.FlashBox.Run("程序已交给下载器: " + AVRdude.Download(code, G.ccode.PathAndName));
 		}
 		
-		//再次点击时停止仿真
+		//头部只有这一个仿真按钮, 仿真时再次点击停止仿真
 		public static void Simulate()
 		{
 			if(G.SimulateMode) {
@@ -44,11 +48,9 @@ namespace n_ControlCenter
 				return;
 			}
 			GUIcoder.SimulateMode = true;
-			string code = G.CGPanel.VarToText();
-			if(!NoError()) {
-				GUIcoder.SimulateMode = false;
-				return;
-			}
+			string code = Generate();
+			GUIcoder.SimulateMode = false;
+			if(!NoError()) return;
 			G.CGPanel.myModuleList.ResetSim();
 			G.SimulateMode = true;
 			SimTarget.Run(code);
@@ -60,7 +62,6 @@ namespace n_ControlCenter
 			SimTarget.Stop();
 			G.CGPanel.myModuleList.StopSim();
 			G.SimulateMode = false;
-			GUIcoder.SimulateMode = false;
 			G.CGPanel.Invalidate();
 		}
 	}
