@@ -4,6 +4,9 @@ using System.Windows.Forms;
 using n_Head_MtButton;
 using n_ImagePanel;
 using n_ModuleLibPanel;
+using n_MyObject;
+using n_GVar;
+using n_GNote;
 
 namespace n_Head
 {
@@ -21,12 +24,13 @@ namespace n_Head
 
 		ImagePanel GPanel;
 		C_MyButton[] ButtonList;
+		ContextMenuStrip VarMenu = new ContextMenuStrip();
 		Brush BackBrush = new SolidBrush(Color.FromArgb(60, 70, 90));
 
 		public Head(ImagePanel p)
 		{
 			GPanel = p;
-			string[] Names = { "新建", "打开", "保存", "另存为", "模块库", "指令", "下载", "仿真", "工具箱", "设置" };
+			string[] Names = { "新建", "打开", "保存", "另存为", "模块库", "指令", "下载", "仿真", "工具箱", "设置", "变量", "描述" };
 			ButtonList = new C_MyButton[Names.Length];
 			for (int i = 0; i < Names.Length; i++) {
 				int k = i;
@@ -34,6 +38,17 @@ namespace n_Head
 				ButtonList[i].Text = Names[i];
 				ButtonList[i].SetLocation(new Point(5 + i * 72, 4));
 				ButtonList[i].MouseDownEvent = () => Click(k);
+			}
+			//变量菜单: 从第三项起是常量 (只有常量的值可以编辑)
+			string[] Vars = { "int32 数值变量", "bool 条件变量", "int32 数值常量", "Astring 文字常量", "music 音乐", "bitmap 点阵", "font 文字点阵" };
+			for (int i = 0; i < Vars.Length; i++) {
+				string[] v = Vars[i].Split(' ');
+				bool c = i >= 2;
+				VarMenu.Items.Add(v[1], null, (o, e) => {
+					GVar g = new GVar();
+					g.SetUserValue(NewName("var"), v[0], "", "", c, 0, 0);
+					AddNew(g);
+				});
 			}
 		}
 		void Click(int i)
@@ -55,7 +70,25 @@ namespace n_Head
 				case 7: DeleSimulate?.Invoke(); break;
 				case 8: DeleToolBox?.Invoke(); break;
 				case 9: Setting?.Invoke(); break;
+				case 10: VarMenu.Show(GPanel, 5 + i * 72, Height); break;
+				case 11:
+					GNote n = new GNote();
+					n.SetUserValue(NewName("note"), "请在此输入您的注释信息", 0, 0, 200);
+					AddNew(n);
+					break;
 			}
+		}
+		//新的变量或描述跟随鼠标, 点击后放下 (GVar.cs:334, GNote.cs:236)
+		void AddNew(MyObject o)
+		{
+			o.isNewTick = 3;
+			GPanel.myModuleList.Add(o);
+		}
+		string NewName(string s)
+		{
+			int k = 1;
+			while (GPanel.myModuleList.NameisUsed(s + k)) k++;
+			return s + k;
 		}
 		//画布跟随文件面板的大小
 		public void SizeChanged(object sender, EventArgs e)
