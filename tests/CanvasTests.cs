@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Reflection;
@@ -42,6 +44,32 @@ public class CanvasTests
 	static int SY(ImagePanel p, int y) => (y + p.StartY) * ImagePanel.AScale / 1024;
 	static void Near(int want, int got) => Assert.InRange(got, want - 2, want + 2);
 	static MyObject Get(ImagePanel p, string name) => p.myModuleList.GetModuleFromName(name);
+	// 世界坐标下单击 / 拖动
+	static void Click(ImagePanel p, float x, float y, MouseButtons b = MouseButtons.Left)
+	{
+		Mouse(p, "MouseMove", MouseButtons.None, SX(p, (int)x), SY(p, (int)y));
+		Mouse(p, "MouseDown", b, SX(p, (int)x), SY(p, (int)y));
+		Mouse(p, "MouseUp", b, SX(p, (int)x), SY(p, (int)y));
+	}
+	static void ClickPort(ImagePanel p, Port q) => Click(p, q.Owner.MidX + q.X, q.Owner.MidY + q.Y);
+	static void Drag(ImagePanel p, int x0, int y0, int x1, int y1)
+	{
+		Mouse(p, "MouseMove", MouseButtons.None, SX(p, x0), SY(p, y0));
+		Mouse(p, "MouseDown", MouseButtons.Left, SX(p, x0), SY(p, y0));
+		for(int i = 1; i <= 5; i++) Mouse(p, "MouseMove", MouseButtons.Left, SX(p, x0 + (x1 - x0) * i / 5), SY(p, y0 + (y1 - y0) * i / 5));
+		Mouse(p, "MouseUp", MouseButtons.Left, SX(p, x1), SY(p, y1));
+	}
+	// 操作中弹出的模态窗口按确定关掉, 返回它们的标题
+	static List<string> Modal(Action a)
+	{
+		var l = new List<string>();
+		var t = new Timer { Interval = 100 };
+		t.Tick += (s, e) => { foreach(Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList()) { l.Add(f.Text); f.DialogResult = DialogResult.OK; } };
+		t.Start();
+		a();
+		t.Dispose();
+		return l;
+	}
 
 	[Fact]
 	public void ModuleFromLibraryFollowsMouseOntoCanvasAndIsSaved()
@@ -55,13 +83,108 @@ public class CanvasTests
 		int lx = MyModuleLibPanel.SX + ModuleDetail.SX + lm.MidX, ly = MyModuleLibPanel.SY + ModuleDetail.SY + lm.MidY;
 		Mouse(p, "MouseMove", MouseButtons.None, lx, ly);
 		Mouse(p, "MouseDown", MouseButtons.Left, lx, ly);
-		for(int i = 0; i < 4; i++) Mouse(p, "MouseMove", MouseButtons.Left, 600 + i, 400);
+		Mouse(p, "MouseUp", MouseButtons.Left, lx, ly);
+		for(int i = 0; i < 4; i++) Mouse(p, "MouseMove", MouseButtons.None, 600 + i, 400);
+		Mouse(p, "MouseDown", MouseButtons.Left, 603, 400);
 		Mouse(p, "MouseUp", MouseButtons.Left, 603, 400);
 		var m = (HardModule)Get(p, ((HardModule)lm).NameList[2] + "1");
 		Assert.Equal(((HardModule)lm).MacroFilePath, m.MacroFilePath);
 		Near(603, SX(p, m.MidX));
 		Near(400, SY(p, m.MidY));
 		Assert.Contains("//[名称] " + m.Name + ",", p.VarToText());
+		// 跟随鼠标的中间状态不算一步
+		Call(p, "OnKeyDown", new KeyEventArgs(Keys.Control | Keys.Z));
+		Assert.Null(Get(p, m.Name));
+	}
+
+	[Fact]
+	public void DraggedModuleMovesAndPushesTheOneItLandsOnAside()
+	{
+		var p = Open();
+		MyObject led = Get(p, "led1"), b = Get(p, "board1");
+		int x = led.MidX, bx = b.SX, by = b.SY;
+		Drag(p, x, led.MidY, x, by);
+		Assert.Equal((x, by), (led.MidX, led.MidY));
+		Assert.NotEqual((bx, by), (b.SX, b.SY));
+		Assert.False(new Rectangle(led.SX, led.SY, led.Width, led.Height).IntersectsWith(new Rectangle(b.SX, b.SY, b.Width, b.Height)));
+		Assert.Contains("//[坐标] Y = " + led.SY + ",", p.VarToText());
+	}
+
+	[Fact]
+	public void ClickShowsPanelWhoseButtonsRotateAndShowDescriptionAndExample()
+	{
+		var p = Open();
+		var led = Get(p, "led1");
+		Click(p, led.MidX, led.MidY);
+		Assert.True(led.isHighLight);
+		Click(p, led.VPanel.X + 110, led.VPanel.Y + 45);	// 右旋
+		Assert.Contains("//[坐标] Y = " + led.SY + ",\n//[角度] 90,", p.VarToText());
+		Assert.Equal(new[] { "组件说明", "组件示例" }, Modal(() => {
+			Click(p, led.VPanel.X + 10, led.VPanel.Y + 10);
+			Click(p, led.VPanel.X + 60, led.VPanel.Y + 10);
+		}));
+	}
+
+	[Fact]
+	public void DeleteButtonAndDropOnRecyclerRemoveModules()
+	{
+		var p = Open();
+		var led = Get(p, "led1");
+		Click(p, led.MidX, led.MidY);
+		Assert.Equal(new[] { "组件删除确认" }, Modal(() => Click(p, led.VPanel.X + 10, led.VPanel.Y + 45)));
+		var b = Get(p, "board1");
+		Drag(p, b.MidX, b.MidY, p.myRecycler.X + 10 - p.StartX, p.myRecycler.Y + 10 - p.StartY);
+		Assert.DoesNotContain("//[组件]", p.VarToText());
+	}
+
+	[Fact]
+	public void PortToBlankToPortMakesWireWithOneBendPoint()
+	{
+		var p = Open();
+		var D = ((HardModule)Get(p, "led1")).GetPort("D");
+		var D3 = ((HardModule)Get(p, "board1")).GetPort("D3");
+		ClickPort(p, D);	// 已连接的端口: 断开
+		Assert.Null(D.TargetPort);
+		ClickPort(p, D);
+		Click(p, 600, 150);
+		ClickPort(p, D3);
+		Assert.Same(D3, D.TargetPort);
+		Assert.Matches(@"//\[链接\] led1 D ->#\d+ board1 D3 \d+ 600,150,", p.VarToText());
+	}
+
+	[Fact]
+	public void ClientPortIsRefusedOnMasterWithoutItsFunctionAndRightClickDropsThePendingWire()
+	{
+		var p = Open("//[组件],\n//[组件路径] LIB base\\buzzer\\buzzer.B,\n//[名称] bz,\n//[语言] c,\n//[坐标] X = 600,\n//[坐标] Y = 300,\n//[组件结束],\n");
+		var S = ((HardModule)Get(p, "bz")).GetPort("S");
+		var board = (HardModule)Get(p, "board1");
+		ClickPort(p, S);
+		Click(p, 600, 150);
+		ClickPort(p, board.GetPort("D2"));	// PWM 不在 D2 的 IO 里
+		Assert.Null(S.TargetPort);
+		Click(p, 600, 150, MouseButtons.Right);
+		Assert.Null(p.myModuleList.SelectPort);
+		Assert.Equal(-1, S.MidPortIndex);
+		ClickPort(p, board.GetPort("D3"));	// IO,PWM
+		ClickPort(p, S);
+		Assert.Same(board.GetPort("D3"), S.TargetPort);
+		Assert.Contains("//[链接] bz S ->#", p.VarToText());
+	}
+
+	[Fact]
+	public void BlankDragPansAndWheelZoomsAboutTheMouse()
+	{
+		var p = Open();
+		int x = p.StartX, y = p.StartY, sx = SX(p, 600), sy = SY(p, 150);
+		Mouse(p, "MouseDown", MouseButtons.Left, sx, sy);
+		Mouse(p, "MouseMove", MouseButtons.Left, sx + 40, sy + 30);
+		Mouse(p, "MouseUp", MouseButtons.Left, sx + 40, sy + 30);
+		Assert.Equal((x + 40, y + 30), (p.StartX, p.StartY));
+		Call(p, "OnMouseWheel", new MouseEventArgs(MouseButtons.None, 0, sx, sy, -120));
+		Assert.Equal(896, ImagePanel.AScale);
+		Near(sx, SX(p, 600 - 40));	// 鼠标下的点不动
+		Call(p, "OnMouseWheel", new MouseEventArgs(MouseButtons.None, 0, sx, sy, 120));
+		Assert.Equal((1024, x + 40, y + 30), (ImagePanel.AScale, p.StartX, p.StartY));
 	}
 
 	[Fact]
@@ -85,13 +208,19 @@ public class CanvasTests
 
 	static string Ins(string n, int y) => "//[FuncIns],\n//[名称] " + n + ",\n//[参数] ?void @MFUNC led1 点亮,\n//[坐标] X = 600,\n//[坐标] Y = " + y + ",\n//[角度] 0,\n//[/FuncIns],\n";
 
+	// 名称文本框用键盘改名, 导线和指令随之改名
 	[Fact]
-	public void RenamedModuleIsRenamedInInstructions()
+	public void RenameThroughNameBoxReachesLinksAndInstructions()
 	{
 		var p = Open(Ins("a", 500));
-		Get(p, "led1").Name = "灯";
-		p.RenameModule("led1", "灯");
-		Assert.Equal("?void @MFUNC 灯 点亮", ((FuncIns)Get(p, "a")).MyEXP.Get());
+		var led = Get(p, "led1");
+		Click(p, led.MidX, led.MidY);
+		Click(p, led.VPanel.X + 100, led.VPanel.Y + 10);
+		foreach(char c in "lamp\r") Call(p, "OnKeyPress", new KeyPressEventArgs(c));
+		string t = p.VarToText();
+		Assert.Contains("//[链接] lamp D ->#5 board1 D2,", t);
+		Assert.Contains("//[参数] ?void @MFUNC lamp 点亮,", t);
+		Assert.DoesNotContain("led1", t);
 	}
 
 	[Fact]
