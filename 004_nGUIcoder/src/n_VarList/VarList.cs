@@ -2,22 +2,12 @@ using System.Collections.Generic;
 
 namespace n_VarList
 {
-	// 编译结果中的静态变量表: 名称 (如 "#.v1") 和在仿真内存中的地址
+	// 编译结果中的静态变量表: 名称 (如 "#.v1") 和在仿真内存中的地址; 由编译器填写, 编译器不在本项目中
 	public static class VarList
 	{
 		static List<string> NameList=new List<string>();
 		static List<string> AddrList=new List<string>();
 
-		public static void Clear()
-		{
-			NameList.Clear();
-			AddrList.Clear();
-		}
-		public static void Add(string Name,string Addr)
-		{
-			NameList.Add(Name);
-			AddrList.Add(Addr);
-		}
 		// -1 表示没有这个变量
 		public static int GetStaticIndex(string Name)
 		{
