@@ -6,7 +6,7 @@ namespace n_SimulateObj
 {
 	//模块上的一个仿真部件, 模块文件中的一行: [Simulate] #类型,数据序号,X,Y,宽,高
 	//X,Y 相对模块中心, 单位为模块原图的像素; 部件读写模块的 DataList[数据序号]
-	//类型: 0 指示灯(数据不为0时以SetColor的颜色点亮), 100 数值显示, 101 按键(按下为1), 102 开关(点击切换0/1), 103 串口(点击打开串口终端)
+	//类型: 0 指示灯(数据不为0时以SetColor的颜色点亮), 101 按键(按下为1), 103 串口(点击打开串口终端)
 	public class SimulateObj
 	{
 		public delegate void D_OpenUart();
@@ -51,9 +51,6 @@ namespace n_SimulateObj
 			if(SimType == 0) {
 				g.FillEllipse(new SolidBrush(LightColor), r);
 			}
-			else if(SimType == 100) {
-				g.DrawString(v.ToString(), n_GUIset.GUIset.SimFont, Brushes.OrangeRed, r);
-			}
 			else {
 				g.FillRectangle(v != 0 ? Brushes.OrangeRed : Brushes.SlateGray, r);
 				g.DrawRectangle(Pens.White, r.X, r.Y, r.Width, r.Height);
@@ -74,7 +71,6 @@ namespace n_SimulateObj
 				isPress = true;
 				Owner.DataList[Value1] = 1;
 			}
-			if(SimType == 102) Owner.DataList[Value1] = Owner.DataList[Value1] == 0 ? 1 : 0;
 			if(SimType == 103 && deleOpenUart != null) deleOpenUart();
 			return true;
 		}
