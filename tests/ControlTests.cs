@@ -1,3 +1,4 @@
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -80,6 +81,24 @@ public class ControlTests
 		ControlCenter.Simulate();
 		f.Close();
 		Assert.False(G.SimulateMode);
+	}
+
+	// 仿真中画出条件变量 (bool) 和数值变量: 编译后的变量表为空, 两者都不读内存
+	[Fact]
+	public void Simulate_PaintsBoolAndInt32Variables()
+	{
+		const string Var = "//[变量结束],\n";
+		var f = Open(Var, Var + "//[变量],\n//[名称] flag,\n//[常量] False,\n//[类型] bool,\n//[存储] ,\n//[参数],\n//,\n//[参数结束],\n//[坐标] X = 40,\n//[坐标] Y = 300,\n" + Var);
+		ImagePanel p = G.CGPanel;
+		Assert.Equal("bool", ((n_GVar.GVar)p.myModuleList.GetModuleFromName("flag")).VarType);
+		ControlCenter.Simulate();
+		using(var b = new Bitmap(p.Width, p.Height))
+		using(var g = Graphics.FromImage(b))
+			typeof(ImagePanel).GetMethod("OnPaint", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+				.Invoke(p, new object[] { new PaintEventArgs(g, new Rectangle(0, 0, p.Width, p.Height)) });
+		Assert.True(G.SimulateMode);
+		ControlCenter.Simulate();
+		f.Close();
 	}
 
 	// 终端发送的字节进入主窗体的环形缓冲区 (500字节, 下标回绕), 部件写出的字节显示在终端

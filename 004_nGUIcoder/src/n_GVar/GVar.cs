@@ -205,7 +205,7 @@ namespace n_GVar
                             g.DrawString("( " + ((char)value) + " )", GUIset.SimFont, Brushes.Green, StartX + SX + 50, StartY + SY + 40);
                         }
                     }
-                    else if (VarType == "bool")
+                    else if (VarType == "bool" && Addr >= 0)
                     {
                         // Any nonzero byte counts as true; only the first byte at Addr is read.
                         if (UserModule.BASE[Addr] == 0)
