@@ -21,9 +21,10 @@ public class BlockTests
 	{
 		public TP() : base(1200, 800) {}
 		public new void Click(int x, int y) { M(x, y); D(x, y); U(x, y); }
-		public void D(int x, int y) { OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, x + StartX, y + StartY, 0)); }
-		public void M(int x, int y) { OnMouseMove(new MouseEventArgs(MouseButtons.None, 0, x + StartX, y + StartY, 0)); }
-		public void U(int x, int y) { OnMouseUp(new MouseEventArgs(MouseButtons.Left, 1, x + StartX, y + StartY, 0)); }
+		MouseButtons b;
+		public void D(int x, int y) { b = MouseButtons.Left; OnMouseDown(new MouseEventArgs(b, 1, x + StartX, y + StartY, 0)); }
+		public void M(int x, int y) { OnMouseMove(new MouseEventArgs(b, 0, x + StartX, y + StartY, 0)); }
+		public void U(int x, int y) { b = MouseButtons.None; OnMouseUp(new MouseEventArgs(MouseButtons.Left, 1, x + StartX, y + StartY, 0)); }
 	}
 	TP p;
 	EventIns ev;

@@ -1,13 +1,18 @@
+using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using n_CCode;
 using n_GFilePanel;
+using n_GVar;
 using n_ImagePanel;
+using n_OS;
 using n_StartFile;
+using n_VarPanel;
 using Xunit;
 
-// 项目文件: 保存后再打开, 关闭前提示的取消, CRLF 文件
+// 项目文件: 保存后再打开, 关闭前提示的取消, 对话框之后的单击, 另存为, CRLF 文件
 public class FileTests
 {
 	static FileTests()
@@ -62,6 +67,53 @@ public class FileTests
 		Assert.True(a.ccode.isChanged);
 		Assert.False(a.IsDisposed);
 		Assert.Equal(disk, File.ReadAllText(a.ccode.PathAndName));
+	}
+
+	// 编辑按钮打开的对话框拿走了松开的消息; 鼠标移到 保存 上, 第一次单击就保存, 之后不算修改
+	[Fact]
+	public void ClickWhoseReleaseADialogTook_IsFinishedBeforeTheNextHeaderClick()
+	{
+		string f = Path.GetTempFileName();
+		File.WriteAllText(f, VIO.OpenTextFile(StartFile.SFile).Replace("//[常量] False,", "//[常量] True,"));
+		ImagePanel p = new GFilePanel(f, 1000, 700).GPanel;
+		var v = (GVar)p.myModuleList.GetModuleFromName("count");
+		Func<int, int, int> S = (w, s) => (w + s) * ImagePanel.AScale / 1024;
+		foreach(string on in new[] { "MouseMove", "MouseDown", "MouseUp" }) Mouse(p, on, MouseButtons.Left, S(v.MidX, p.StartX), S(v.MidY, p.StartY));
+		var b = ((VarPanel)v.VPanel).EditButton;
+		VarNoteTests.Answer(G.TextBox, d => {
+			d.Controls.OfType<TextBox>().First().Text = "5";
+			d.DialogResult = DialogResult.OK;
+		});
+		Mouse(p, "MouseDown", MouseButtons.Left, S(v.VPanel.X + b.X + 5, p.StartX), S(v.VPanel.Y + b.Y + 5, p.StartY));
+		Mouse(p, "MouseMove", MouseButtons.None, 40 + 2 * 72, 15);
+		Mouse(p, "MouseDown", MouseButtons.Left, 40 + 2 * 72, 15);
+		Mouse(p, "MouseUp", MouseButtons.Left, 40 + 2 * 72, 15);
+		Assert.Contains("const int32 count = 5;", File.ReadAllText(f));
+		Assert.False(G.ccode.isChanged);
+	}
+
+	// 另存为: 对话框填入新文件名并确定, 之后的提示框关闭; 被替换的画布随之关闭
+	[Fact]
+	public void SaveAs_OpensTheNewFileAndClosesTheReplacedPanel()
+	{
+		string f = Path.GetTempFileName(), to = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".ca");
+		File.Copy(StartFile.SFile, f, true);
+		var form = new v_GForm.GForm(f);
+		form.Show();
+		ImagePanel old = G.CGPanel;
+		MoveLed(old);
+		var t = new Timer { Interval = 100 };
+		t.Tick += (s, e) => { foreach(Form d in Application.OpenForms.Cast<Form>().Where(d => d.Modal).ToList()) {
+			var name = d.Controls.OfType<ComboBox>().FirstOrDefault(c => c.DropDownStyle == ComboBoxStyle.DropDown);
+			if(name == null) d.Close(); else { name.Text = to; ((Button)d.AcceptButton).PerformClick(); } } };
+		t.Start();
+		old.GHead.DeleSaveAsFile();
+		t.Dispose();
+		Assert.True(old.IsDisposed);
+		Assert.NotSame(old, G.CGPanel);
+		Assert.Equal(to, G.ccode.PathAndName);
+		Assert.Equal(G.CGPanel.VarToText(), G.ccode.GUItext);
+		Assert.Equal(0, DecodeVMTests.Dialogs(form.Close));
 	}
 
 	[Fact]

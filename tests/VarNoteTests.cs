@@ -56,7 +56,7 @@ public class VarNoteTests
 	}
 
 	// 窗口显示后填写并关闭 (NoteForm 不是模态窗口, 靠 DoEvents 等待)
-	static void Answer(Form f, Action<Form> a)
+	internal static void Answer(Form f, Action<Form> a)
 	{
 		var t = new Timer { Interval = 50 };
 		t.Tick += (o, e) => {

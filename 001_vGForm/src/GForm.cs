@@ -248,7 +248,9 @@ namespace v_GForm
 		{
 			if(myGFilePanel!= null){
 				// If the user cancels TryClose, the current file stays open and nothing changes.
-				if(!IgnoreSave&&!myGFilePanel.TryClose())
+				// With IgnoreSave the old panel is closed too, without the save prompt.
+				if(IgnoreSave) myGFilePanel.ccode.isChanged = false;
+				if(!myGFilePanel.TryClose())
 					return;
 				this.Controls.Remove(myGFilePanel);
 				
