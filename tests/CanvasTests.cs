@@ -125,6 +125,22 @@ public class CanvasTests
 		}));
 	}
 
+	// 示例按钮显示组件文件夹中的 example_c.txt; 没有示例的组件 (主控板) 另有提示
+	[Fact]
+	public void ExampleButtonShowsTheModulesOwnExample()
+	{
+		var p = Open();
+		var shown = new List<string>();
+		foreach(string n in new[] { "led1", "board1" }) {
+			var m = Get(p, n);
+			Click(p, m.MidX, m.MidY);
+			var b = ((n_MyFileObjectPanel.MyFileObjectPanel)m.VPanel).ExampleButton;
+			VarNoteTests.Answer(G.ExampleBox, f => { shown.Add(f.Controls.OfType<TextBox>().First().Text); f.Close(); });
+			Click(p, m.VPanel.X + b.X + 5, m.VPanel.Y + b.Y + 5);
+		}
+		Assert.Equal(new[] { System.IO.File.ReadAllText(OS.ModuleLibPath + "base/led/example_c.txt").Replace("\n", "\r\n"), "此组件没有示例" }, shown);
+	}
+
 	[Fact]
 	public void DeleteButtonAndDropOnRecyclerRemoveModules()
 	{

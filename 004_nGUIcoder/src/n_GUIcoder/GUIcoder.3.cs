@@ -1268,12 +1268,12 @@ namespace n_GUIcoder
 				// When loaded through a module file, that file's path is recorded, not the driver
 				// path being parsed.
 				cModule.MacroFilePath = RealPath;
-				cModule.BasePath = RealPath.Remove(RealPath.LastIndexOf(OS.PATH_S) + 1);
+				cModule.BasePath = System.IO.Path.GetDirectoryName(RealPath.Replace("\\", OS.PATH_S)) + OS.PATH_S;
 			}
 			else
 			{
 				cModule.MacroFilePath = FilePath;
-				cModule.BasePath = FilePath.Remove(FilePath.LastIndexOf(OS.PATH_S) + 1);
+				cModule.BasePath = System.IO.Path.GetDirectoryName(FilePath.Replace("\\", OS.PATH_S)) + OS.PATH_S;
 			}
 
 			cModule.MacroFilePathPart = Config.PathPre_ModuleLib + " " + cModule.MacroFilePath.Remove(0, OS.ModuleLibPath.Length);
