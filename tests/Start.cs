@@ -1,6 +1,7 @@
+using System.IO;
 using n_OS;
 
-// 程序的启动 (Launcher2.Main 的前半), 所有测试共用一次
+// 程序的启动 (Launcher2.Main 的前半), 所有测试共用一次; 命令行给出的是起始文件的改写 (led1 改名为 lamp1)
 static class Start
 {
 	public static string File;
@@ -11,6 +12,8 @@ static class Start
 		done = true;
 		OS.DefaultUser = "Carto";
 		OS.DefaultUserFile = "ca";
-		File = AppState.Init(new[] { OS.SystemRoot + "Resource" + OS.PATH_S + "startfile" + OS.PATH_S + "Carto.ca" });
+		string f = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".ca");
+		System.IO.File.WriteAllText(f, VIO.OpenTextFile(OS.SystemRoot + "Resource" + OS.PATH_S + "startfile" + OS.PATH_S + "Carto.ca").Replace("led1", "lamp1"));
+		File = AppState.Init(new[] { f });
 	}
 }

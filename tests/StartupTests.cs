@@ -7,7 +7,7 @@ using n_LaterFilesManager;
 using n_MainSystemData;
 using n_OS;
 
-// one class: the tests share G's static state, so they must not run in parallel
+// 启动: 命令行给出的文件, 系统设置, 最近文件
 public class StartupTests
 {
 	[Fact]
@@ -19,7 +19,8 @@ public class StartupTests
 		var names = G.CGPanel.myModuleList.ModuleList.Where(m => m != null).Select(m => m.Name).ToList();
 		f.Close();
 		Assert.Contains("board1", names);
-		Assert.Contains("led1", names);
+		Assert.Contains("lamp1", names);
+		Assert.DoesNotContain("led1", names);
 	}
 
 	[Fact]

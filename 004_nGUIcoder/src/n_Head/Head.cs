@@ -78,7 +78,7 @@ namespace n_Head
 					break;
 			}
 		}
-		//新的变量或描述跟随鼠标, 点击后放下 (GVar.cs:334, GNote.cs:236)
+		//新的变量或描述跟随鼠标, 点击后放下 (见 GVar 和 GNote 的 MouseMove1 中的 isNewTick)
 		void AddNew(MyObject o)
 		{
 			o.isNewTick = 3;

@@ -1,8 +1,11 @@
+// Stand-in for the compiled-variable table (n_VarList.VarList), which the compiler from the
+// C-like program fills with each static variable and its address in the simulated memory.
+// That compiler is not in the first commit (see SimTarget.cs), so the table stays empty and
+// every variable answers -1: GVar then reads no value in simulation.
 using System.Collections.Generic;
 
 namespace n_VarList
 {
-	// 编译结果中的静态变量表: 名称 (如 "#.v1") 和在仿真内存中的地址; 由编译器填写, 编译器不在本项目中
 	public static class VarList
 	{
 		static List<string> NameList=new List<string>();
