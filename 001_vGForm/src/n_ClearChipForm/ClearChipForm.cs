@@ -4,9 +4,5 @@ namespace n_ClearChipForm
 {
 	public class ClearChipForm : Form
 	{
-		public ClearChipForm()
-		{
-			Text = "清除芯片";
-		}
 	}
 }

@@ -31,13 +31,13 @@ namespace n_ControlCenter
 		{
 			if(G.SimulateMode) StopSim();
 			GUIcoder.isAuto = true;
-			string code = Generate();
-			//保存时生成的代码和下载的相同
+			Generate();
+			//保存时生成的代码和下载的相同, 下载的是整个文件 (用户代码和生成的代码)
 			bool ok = NoError() && G.ccode.Save();
 			GUIcoder.isAuto = false;
 			if(!ok) return;
 			if(deleUseSerialPort != null) deleUseSerialPort();
-			G.FlashBox.Run("程序已交给下载器: " + AVRdude.Download(code, G.ccode.PathAndName));
+			G.FlashBox.Run("程序已交给下载器: " + AVRdude.Download(G.ccode.GetCode(), G.ccode.PathAndName));
 		}
 		
 		//头部只有这一个仿真按钮, 仿真时再次点击停止仿真
@@ -53,7 +53,7 @@ namespace n_ControlCenter
 			if(!NoError()) return;
 			G.CGPanel.myModuleList.ResetSim();
 			G.SimulateMode = true;
-			SimTarget.Run(code);
+			SimTarget.Run(G.ccode.UserText + code);
 			G.CGPanel.Invalidate();
 		}
 		

@@ -15,10 +15,7 @@ namespace n_IToolForm
 			FlowLayoutPanel p = new FlowLayoutPanel();
 			p.Dock = DockStyle.Fill;
 			Controls.Add(p);
-			AddTool(p, "串口助手", (s, e) => {
-				if(U.U.UARTBox == null) U.U.UARTBox = new n_UARTForm.UARTForm();
-				U.U.UARTBox.Run();
-			});
+			AddTool(p, "串口助手", (s, e) => n_SimulateObj.SimulateObj.deleOpenUart());
 			AddTool(p, "图片编辑", (s, e) => {
 				Launcher.Launcher2.ImageEditBox = new n_ImageEditForm.Form1(null);
 				Launcher.Launcher2.ImageEditBox.Show();

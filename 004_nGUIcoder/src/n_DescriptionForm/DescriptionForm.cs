@@ -37,10 +37,10 @@ namespace n_DescriptionForm
 		/// </summary>
 		public static int SearchHeight(ModuleMessage mm, int Width)
 		{
-			int h = 25 + (int)GUIset.mg.MeasureString(mm.ModuleMes, MesPanel.extendFont, Width - 40).Height;
+			int h = 25 + (int)GUIset.mg.MeasureString(mm.ModuleMes, MesPanel.extendFont, Width - 50).Height;
 			foreach (MemberMes m in mm.MemberMesList) {
 				if (m.UserName.StartsWith("OS_")) continue;
-				h += 25 + (int)GUIset.mg.MeasureString(m.Mes, MesPanel.extendFont, Width - 40).Height;
+				h += 25 + (int)GUIset.mg.MeasureString(m.Mes, MesPanel.extendFont, Width - 50).Height;
 			}
 			return h + 10;
 		}

@@ -5,25 +5,17 @@ namespace n_FontForm
 {
 	/// <summary>
 	/// Font variable editor: the dot-matrix editor plus a text line that is drawn into the dots
-	/// in the chosen font.
+	/// in a fixed font.
 	/// </summary>
 	public class FontForm : n_LatticeForm.LatticeForm
 	{
-		Font F = new Font("微软雅黑", 12);
+		static readonly Font F = new Font("微软雅黑", 12);
 
 		public FontForm()
 		{
 			Text = "文字点阵";
 			TextBox t = new TextBox();
 			Bar.Controls.Add(t);
-			Button f = new Button();
-			f.Text = "字体";
-			f.Click += delegate {
-				FontDialog d = new FontDialog();
-				d.Font = F;
-				if (d.ShowDialog() == DialogResult.OK) F = d.Font;
-			};
-			Bar.Controls.Add(f);
 			Button b = new Button();
 			b.Text = "生成";
 			b.Click += delegate { MPanel.Set(TextDots(t.Text, F, MPanel.P.GetLength(0), MPanel.P.GetLength(1))); };

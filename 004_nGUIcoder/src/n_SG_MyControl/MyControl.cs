@@ -10,7 +10,6 @@ namespace n_SG_MyControl
 		public static void Init()
 		{
 			Y_Default=true;
-			EditEnable=false;
 		}
 	}
 }
