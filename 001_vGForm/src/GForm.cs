@@ -252,7 +252,7 @@ namespace v_GForm
 				if(IgnoreSave) myGFilePanel.ccode.isChanged = false;
 				if(!myGFilePanel.TryClose())
 					return;
-				this.Controls.Remove(myGFilePanel);
+				panelDesign.Controls.Remove(myGFilePanel);
 				
 			}
 			// The start file is never added to the recent-files list.
@@ -336,7 +336,10 @@ namespace v_GForm
 		void SendData(byte b)
 		{
 			// Unread bytes sit between RIndex and CIndex; the index wraps at MaxLength, so a write
-			// at 499 lands in slot 499 and the next one in slot 0.
+			// at 499 lands in slot 499 and the next one in slot 0. When full (MaxLength-1 unread
+			// bytes) the new byte is dropped, so CIndex never catches up with RIndex.
+			if((CIndex + 1) % MaxLength == RIndex)
+				return;
 			PortBuffer[CIndex] = b;
 			CIndex++;
 			CIndex %= MaxLength;

@@ -113,6 +113,8 @@ namespace n_GFilePanel
             ccode = null;
             // ---------------------------------------------
             GPanel.Close();
+            p1.Dispose();
+            p2.Dispose();
             // 销毁句柄, 排队的鼠标消息不再送到已关闭的画布
             Dispose();
 
@@ -250,7 +252,7 @@ namespace Launcher
 
         /// <summary>
         /// Does its work only with administrator rights; otherwise it relaunches itself elevated
-        /// and exits.
+        /// and exits (quietly, if the user declines the elevation).
         /// </summary>
         [STAThread]
         private static void Main(string[] Args)
@@ -310,7 +312,14 @@ namespace Launcher
                 startInfo.Arguments = String.Join(" ", Array.ConvertAll(Args, arg => "\"" + arg + "\""));
                 //... 使申请管理员权限
                 startInfo.Verb = "runas";
-                System.Diagnostics.Process.Start(startInfo);
+                try
+                {
+                    System.Diagnostics.Process.Start(startInfo);
+                }
+                catch (System.ComponentModel.Win32Exception ex) when (ex.NativeErrorCode == 1223)
+                {
+                    // 1223: the user declined the elevation prompt, so nothing is started.
+                }
 
                 // The message loop has not started here, so Main simply returns and this process
                 // ends.
