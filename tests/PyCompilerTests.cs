@@ -3,6 +3,7 @@ using System.IO;
 using n_PyCompiler;
 using n_PyDeploy;
 using n_PyET;
+using n_PyFunctionList;
 using Xunit;
 
 public class PyCompilerTests
@@ -31,11 +32,27 @@ public class PyCompilerTests
 	public void SampleProgramCompilesToCLikeText()
 	{
 		string src = "x = 1  # 全局\ndef add(a, b):\n    y = a + b\n    return y\nadd(x, 2)\ndef tick():\n    pass\ntick()\n";
-		string c = "int32 x;\n" + Head + "x = 1;\nadd(x, 2);\n_ = tick();\n}\n"
+		string c = "int32 x;\n" + Head + "x = 1;\n_ = add(x, 2);\n_ = tick();\n}\n"
 			+ "int32 add(int32 a, int32 b)\n{\nint32 y = a + b;\nreturn y;\n}\nint32 tick()\n{\n\n}\n";
 		Assert.Equal(c, Compile(src));
 		//表在两次编译之间清空
 		Assert.Equal(c, Compile(src));
+	}
+
+	[Fact]
+	public void StatementCallWithArgumentsAssignsToPlaceholder()
+	{
+		Assert.Equal(Head + "_ = f(1, f(2, 3));\n}\nint32 f(int32 a, int32 b)\n{\n_ = f(b, a);\nreturn a;\n}\n",
+			Compile("def f(a, b):\n    f(b, a)\n    return a\nf(1, f(2, 3))\n"));
+	}
+
+	[Fact]
+	public void FunctionTableMarksCallersUsedAndMissesUnknownName()
+	{
+		Assert.NotNull(Compile("g()\ndef f():\n    return g()\ndef g():\n    return 1\n"));
+		Assert.Equal(-1, FunctionList.GetIndex("h"));
+		Assert.True(FunctionList.Get(0).isUsed);
+		Assert.False(FunctionList.Get(1).isUsed);
 	}
 
 	[Fact]

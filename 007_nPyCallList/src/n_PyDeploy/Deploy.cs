@@ -111,13 +111,8 @@ namespace n_PyDeploy
         private static void 函数(int Index)
         {
 
-            //如果当前处理的函数里边使用了其他的函数
-            //那么当前函数的标识符id也是要使用的
-            if (n_PyParam.Param.function_used)
-            {
-                n_PyParam.Param.function_used = false;
-                n_PyFunctionList.FunctionList.Get(FunctionIndex).isUsed = true;
-            }
+            //只记本函数体里的调用
+            n_PyParam.Param.function_used = false;
 
             //第4位是形参列表标签
             //第8位是语句标号
@@ -153,6 +148,13 @@ namespace n_PyDeploy
             AddCode("{\n", VarLevel);
             int statementSetIndex = int.Parse(n_PyParseNet.ParseNet.NodeSet[Index][8]);
             语句列表(statementSetIndex, -1);
+            //如果当前处理的函数里边使用了其他的函数
+            //那么当前函数的标识符id也是要使用的
+            if (n_PyParam.Param.function_used)
+            {
+                n_PyParam.Param.function_used = false;
+                n_PyFunctionList.FunctionList.Get(FunctionIndex).isUsed = true;
+            }
             AddCode("}\n", VarLevel);
 
         }

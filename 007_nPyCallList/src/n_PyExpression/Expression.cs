@@ -263,6 +263,8 @@ namespace n_PyExpression
         private static string 函数调用(int Index)
         {
             n_PyDeploy.Deploy.ExpLevel++;
+            //实参的推导会提高层次, 先记下调用本身的层次
+            int CallLevel = n_PyDeploy.Deploy.ExpLevel;
 
             //函数被调用了
             n_PyParam.Param.function_used = true;
@@ -314,7 +316,7 @@ namespace n_PyExpression
             // A call met directly under an expression statement gives ExpLevel 3: one from the
             // statement, one from the expression and one from the call. Its result is then
             // assigned to "_".
-            if (n_PyDeploy.Deploy.ExpLevel == (2 + explevel))
+            if (CallLevel == (2 + explevel))
             {
                 return "_ = " + exp_out;
             }

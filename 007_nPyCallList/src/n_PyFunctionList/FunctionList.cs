@@ -77,7 +77,11 @@ namespace n_PyFunctionList
                 //分离文件名
                 int rangeIndex = Name.LastIndexOf(".");
                 // Splits "unit.name" at the last dot; SudName keeps the dot, for example "a.b.f"
-                // gives "a.b" and ".f". A name with no dot gives -1 and Remove throws.
+                // gives "a.b" and ".f". A name with no dot names no other file.
+                if (rangeIndex == -1)
+                {
+                    return -1;
+                }
                 string UnitName = Name.Remove(rangeIndex);
                 string SudName = Name.Remove(0, rangeIndex);
                 //查找基文件

@@ -48,6 +48,11 @@ namespace n_PyOpti
                 for (i = 0; i < FuncIndexstring.Length; i++)
                 {
                     FuncIndex_Value = int.Parse(FuncIndexstring[i]);
+                    //已标为使用的函数已经或将要检查, 递归调用不再进入
+                    if (n_PyFunctionList.FunctionList.Get(FuncIndex_Value).isUsed)
+                    {
+                        continue;
+                    }
                     n_PyFunctionList.FunctionList.Get(FuncIndex_Value).isUsed = true;
                     //检查这个子函数下是否有使用到的函数
                     SetSubUsed(FuncIndex_Value);
