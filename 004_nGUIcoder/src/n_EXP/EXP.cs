@@ -608,6 +608,8 @@ namespace n_EXP
         {
             int sw = Width * ImagePanel.AScale / 1024;
             int sh = Height * ImagePanel.AScale / 1024;
+            if (g != null) g.Dispose();
+            if (EXPImage != null) EXPImage.Dispose();
             EXPImage = new Bitmap(sw, sh);
             g = Graphics.FromImage(EXPImage);
             g.SmoothingMode = SmoothingMode.HighQuality;
@@ -776,6 +778,7 @@ namespace n_EXP
             int yPadding = 0;
             g.FillPath(fw, gpl);
             g.DrawPath(fz0, gpl);
+            gpl.Dispose();
 
             if (strEXP == "?void @MFUNC 模块类 功能指令")
                 ExistNullIns = true;
@@ -837,6 +840,7 @@ namespace n_EXP
 
                             g.FillPath(fbcolorset, gpPadding);
                             g.DrawPath(fpcolor, gpPadding);
+                            gpPadding.Dispose();
                             g.DrawString(
                                 w,
                                 GUIset.ExpFont,
@@ -1015,16 +1019,15 @@ namespace n_EXP
             else
             {
                 // An empty node is drawn as a placeholder name, so its width must come from that
-                // name and not from the raw type. This list lacks the "*bool" and "*int32" cases
-                // that ShowOne labels.
+                // name and not from the raw type, with the same labels as ShowOne.
                 string w = ExpTree[index].WordList[0];
                 if (w == "?void")
                     w = "新指令";
                 else if (w == "?base")
                     w = "基本量";
-                else if (w == "?bool")
+                else if (w == "?bool" || w == "*bool")
                     w = "条件量";
-                else if (w == "?int32")
+                else if (w == "?int32" || w == "*int32")
                     w = "数值量";
                 else if (w == "?float")
                     w = "浮点数";

@@ -70,6 +70,7 @@ namespace n_ElseIns {
             Rectangle r2 = new Rectangle(StartX + SX, StartY + SY, W, Height);
             GraphicsPath myPath2 = Shape.CreateRoundedRectanglePath(r2);
             g.FillPath(FlowBackColor, myPath2);
+            myPath2.Dispose();
             // While hovered, the label changes to the delete prompt so the user can see that a
             // click removes the else.
             if(isMouseOn) {

@@ -200,6 +200,7 @@ namespace n_EnginePair
                 GraphicsPath path = Shape.CreateRoundedRectanglePath(r);
 
                 g.FillPath(GUIset.BackBrush, path);
+                path.Dispose();
 
                 myModuleList.DrawImage(g, StartX + SX, StartY + SY);
 
@@ -276,6 +277,7 @@ namespace n_EnginePair
             GraphicsPath path = Shape.CreateRoundedRectanglePath(r);
 
             g.FillPath(ModuleMesBackBrush, path);
+            path.Dispose();
 
             Y1 += 5;
 

@@ -118,6 +118,7 @@ namespace n_EventIns {
             Rectangle r0 = new Rectangle(StartX + SX, StartY + SY, Width, Height);
             GraphicsPath myPath = Shape.CreateRoundedRectanglePath(r0);
             g.FillPath(EventBackColor, myPath);
+            myPath.Dispose();
 
             int HeadHeight = Height / 2;
 
@@ -127,6 +128,7 @@ namespace n_EventIns {
                 + 4 + 10, Height + HeadHeight);
             GraphicsPath myPath1 = Shape.CreateRoundedRectanglePath(r1);
             g.FillPath(EventBackColor, myPath1);
+            myPath1.Dispose();
 
 
 
@@ -143,6 +145,7 @@ namespace n_EventIns {
             gp.AddPolygon(points);
 
             g.FillPath(EventBackColor, gp);
+            gp.Dispose();
 
 
 
@@ -154,6 +157,7 @@ namespace n_EventIns {
             } else {
                 g.FillPath(Brushes.BurlyWood, myPath2);
             }
+            myPath2.Dispose();
             g.DrawString(EventSource,
                 GUIset.ExpFont, EventForeColor, StartX + SX + 4 + OffetWidth, StartY + SY + HeadStringYOffset);
 

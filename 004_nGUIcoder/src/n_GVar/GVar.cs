@@ -127,6 +127,8 @@ namespace n_GVar
 					g.DrawPath(Pens.CornflowerBlue, backpath);
 					
 					g.FillPath(Brushes.CornflowerBlue, backpath2);
+					backpath.Dispose();
+					backpath2.Dispose();
 					
                     temp = "数值类型";
                     g.DrawString(temp, GUIset.ExpFont, Brushes.Black, r0, GUIset.LeftFormat);
@@ -144,6 +146,8 @@ namespace n_GVar
 					g.DrawPath(Pens.Goldenrod, backpath);
 					
 					g.FillPath(Brushes.Goldenrod, backpath2);
+					backpath.Dispose();
+					backpath2.Dispose();
 					
                     temp = "条件类型";
                     g.DrawString(temp, GUIset.ExpFont, Brushes.Black, r0, GUIset.LeftFormat);

@@ -360,6 +360,7 @@ public class HardModule : MyFileObject
 	    			}
 	    		}
     		}
+	    	ScaleChanged -= this.MyScaleChanged;
 	    	CommonRemove();
 		}
 	}

@@ -202,6 +202,8 @@ namespace n_Head_MtButton
                     g.FillPolygon(TipBrush, ps);
                     g.FillPath(TipBrush, p1);
                     g.DrawString(Text, n_GUIset.GUIset.ExpFont, Brushes.WhiteSmoke, r, sf);
+                    p1.Dispose();
+                    sf.Dispose();
                 }
             }
             else if (ButtonType == E_ButtonType.SwitchImage)
@@ -268,10 +270,10 @@ namespace n_Head_MtButton
                         Rectangle r2 = new Rectangle(X + Width / 2, Y + Height + 20, aw, ah);
                         GraphicsPath p1 = n_Shape.Shape.CreateRoundedRectanglePath(r2);
                         g.FillPath(TipBrush, p1);
+                        p1.Dispose();
 
-                        // This branch always draws Text and not tempValue, and draws the image 50
-                        // pixels below the bubble top.
-                        g.DrawString(Text, n_GUIset.GUIset.ExpFont, Brushes.WhiteSmoke, r, sf);
+                        // The image is drawn 50 pixels below the bubble top.
+                        g.DrawString(ss, n_GUIset.GUIset.ExpFont, Brushes.WhiteSmoke, r, sf);
                         g.DrawImage(D2Image, X + Width / 2 + 1, Y + Height + 20 + 50, aw - 1, D2Image.Height * aw / D2Image.Width);
                     }
                     else
@@ -279,8 +281,10 @@ namespace n_Head_MtButton
                         GraphicsPath p1 = n_Shape.Shape.CreateRoundedRectanglePath(r);
                         g.FillPath(TipBrush, p1);
                         g.DrawString(ss, n_GUIset.GUIset.ExpFont, Brushes.WhiteSmoke, r, sf);
+                        p1.Dispose();
 
                     }
+                    sf.Dispose();
                 }
 
             }

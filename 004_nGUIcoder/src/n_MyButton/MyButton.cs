@@ -59,6 +59,7 @@ public class MyButton : MyControl{
 		
 		g.FillPath	(b,gp);	//背景颜色
 		g.DrawPath	(p,gp);	//边框颜色
+		gp.Dispose();
 		
 		g.DrawString(Text,F,f,StartX+X,StartY+Y);
 	}

@@ -388,6 +388,7 @@ namespace n_MyIns {
                             tempIns = tempIns.NextIns;
                         }
                         if (myObjectList.TipIns != null) {
+                            myObjectList.TipIns.ShowTip = false;
                             myObjectList.TipIns = null;
                         }
                         Music.PlaySound(6, 60, 100);

@@ -47,6 +47,7 @@ public class MyLabel : MyControl{
 		
 		Rectangle r=new Rectangle(StartX+X,StartY+Y,Width,Height);
 		GraphicsPath gp=	Shape.CreateRoundedRectanglePath(r);
+		gp.Dispose();
 		
 		g.DrawString(Text,F,f,StartX+X,StartY+Y);
 	}

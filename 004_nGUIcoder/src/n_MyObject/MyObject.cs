@@ -376,9 +376,9 @@ namespace n_MyObject
             g.DrawString( this.GetDebugData( 0 ).ToString( ), GUIset.DebugFont, DebugTextBrush, StartX + SX + x0, StartY + SY + this.Height + 25 );
 
             int MinData = this.GetDebugData( 0 );
-            // Max starts from the old lower bound while min starts from the newest sample, so each
-            // call recalculates the range from the visible samples.
-            int MaxData = this.MinDebugData;
+            // Max and min both start from the newest sample, so each call recalculates the range
+            // from the visible samples.
+            int MaxData = this.GetDebugData( 0 );
 
             float YL0 = StartY + SY + this.Height + 10;
             float YH0 = YL0 + 100;
