@@ -47,6 +47,13 @@ public class DecodeVMTests
 	}
 
 	[Fact]
+	public void LongCodeLineKeepsTheLinesAfterIt()
+	{
+		Assert.Equal(0, Dialogs(() => Run("跳转 2\nCODE 1,2,3,4,5,6,7,8,9,10,11,12,13,14,15,16,17,18,19,20\n常量赋值_uint8 7\n保存_0_static_uint8 0\n返回")));
+		Assert.Equal(7, VM.BASE[0]);
+	}
+
+	[Fact]
 	public void InterruptHandlerTakesItsParameters()
 	{
 		Decode.设置指令集("跳转 2\n跳转 4\nsei\n返回\n保护现场\n转移形参 4\n加载_0_local_sint32 0\n保存_0_static_sint32 0\n恢复现场\n中断返回");

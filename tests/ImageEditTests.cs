@@ -65,4 +65,25 @@ public class ImageEditTests
 			Assert.Equal(Color.White.ToArgb(), p.BackBitmap.GetPixel(14, 5).ToArgb());
 		}
 	}
+
+	[Fact]
+	public void UndoStopsAtTheOldestKeptSnapshot()
+	{
+		using(Form1 f = Open(Tmp(), 2, out ImageEditPanel p)) {
+			// 35 clicks erase pixels 0..34 row by row; 40 undos go back only as far as undo keeps
+			for(int k = 0; k < 35; k++) Mouse(p, "OnMouseDown", MouseButtons.Left, k % 20, k / 20);
+			for(int k = 0; k < 40; k++) Click(f, "撤销");
+			Assert.Equal(0, p.BackBitmap.GetPixel(0, 0).A);
+			Assert.Equal(255, p.BackBitmap.GetPixel(0, 1).A);
+		}
+	}
+
+	[Fact]
+	public void PanelPaintsBeforeAPictureIsSet()
+	{
+		using(ImageEditPanel p = new ImageEditPanel(null, 100, 100))
+		using(Bitmap b = new Bitmap(100, 100))
+		using(Graphics g = Graphics.FromImage(b))
+			p.ShowImage(g);
+	}
 }

@@ -57,8 +57,9 @@ namespace n_Decode
 			// still keep their slot so later indexes do not shift.
 			InsList = new Ins[vCodeList.Length];
 			// Allows 5 bytes per line, which is one opcode plus a 4-byte operand, the largest
-			// instruction this class emits.
-			ByteCodeList = new byte[vCodeList.Length*5];
+			// instruction this class emits. A CODE line emits one byte per value, and each value
+			// takes at least one character, so vCode.Length more bytes cover those.
+			ByteCodeList = new byte[vCodeList.Length*5 + vCode.Length];
 			//将字节码列表长度设置为0
 			BCLength = 0;
 			//将常量字节码长度设置为0
@@ -71,14 +72,15 @@ namespace n_Decode
 				if (vCodeList[i] != null && vCodeList[i] != "")
 				{
 					// A line that fails to parse, for example because of a bad number or a missing
-					// operand, is reported and skipped. Its entry may be partly filled, and any
-					// bytes it already emitted stay in the output.
+					// operand, is reported and skipped. Its opcode is cleared so the second pass
+					// patches nothing for it, and any bytes it already emitted stay in the output.
 					try
 					{
 						转换字节码(i, vCodeList[i]);
 					}
 					catch
 					{
+						InsList[i].CODE0 = 0;
 						VIO.Show("<设置指令集> " + i + ":" + vCodeList[i]);
 					}
 				}

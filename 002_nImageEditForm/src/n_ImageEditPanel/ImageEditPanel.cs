@@ -102,8 +102,9 @@ namespace n_ImageEditPanel
 			RefreshPen();
 			
 			
-			// Undo is a ring of 30 snapshots; once it is full, the oldest snapshot is overwritten.
-			UndoList = new Bitmap[30];
+			// Undo is a ring of 30 snapshots and one empty slot; once it is full, the oldest
+			// snapshot is overwritten.
+			UndoList = new Bitmap[31];
 			UndoIndex = 0;
 			AutoLine = false;
 
@@ -194,9 +195,9 @@ namespace n_ImageEditPanel
 						g.DrawLine(EageLine,0 , i , this.Width , i );
 					}					
 				}
+				
+				g.DrawRectangle(Pens.Gray , StartX , StartY , (int)(BackBitmap.Width*FlScale) , (int)(BackBitmap.Height*FlScale));
 			}
-			
-			g.DrawRectangle(Pens.Gray , StartX , StartY , (int)(BackBitmap.Width*FlScale) , (int)(BackBitmap.Height*FlScale));
 			
 			// Brush preview. PenW/2 uses integer division, so PenW 3 gives an offset of 1 and the
 			// square covers the pixel and one pixel each side.
@@ -227,6 +228,8 @@ namespace n_ImageEditPanel
 				BackBitmap = new Bitmap(W,W);
 				Graphics gr = Graphics.FromImage(BackBitmap);
 				gr.DrawImage(b  , (W - MaxW)/2,(W - H)/2);
+				gr.Dispose();
+				b.Dispose();
 			
 				// Later calls redraw from this unrotated copy, so each angle is absolute rather
 				// than added to the previous one.
@@ -248,6 +251,7 @@ namespace n_ImageEditPanel
 			g.Clear(Color.Transparent);
 			
 			g.DrawImage(RolTempBitmap,0,0); //绘制图片
+			g.Dispose();
 			
 			t.Enabled = true;
 			isRol = true;
@@ -262,6 +266,8 @@ namespace n_ImageEditPanel
 			
 			g.Clear(Color.Transparent);
 			g.DrawImage(b,b.Width,0,0-b.Width,b.Height);
+			g.Dispose();
+			b.Dispose();
 			
 			
 			
@@ -275,6 +281,8 @@ namespace n_ImageEditPanel
 			
 			g.Clear(Color.Transparent);
 			g.DrawImage(b,0,b.Height,b.Width,0- b.Height);
+			g.Dispose();
+			b.Dispose();
 			
 			
 			t.Enabled = true;
@@ -282,17 +290,17 @@ namespace n_ImageEditPanel
 		
 		public void Undo()
 		{
-			// Steps back through the ring. If the slot before 0 is empty, there is no older
-			// snapshot, so the index resets and nothing changes.
+			// Steps back through the ring. If the slot before is empty, there is no older
+			// snapshot, so the index goes back and nothing changes.
 			UndoIndex--;
 			if(UndoIndex < 0)
 			{
 				UndoIndex = UndoList.Length - 1;
-				if(UndoList[UndoIndex]==null)
-				{
-					UndoIndex =0;
-					return;
-				}
+			}
+			if(UndoList[UndoIndex]==null)
+			{
+				UndoIndex = (UndoIndex + 1) % UndoList.Length;
+				return;
 			}
 			// The snapshot becomes the live bitmap, and later edits draw into it.
 			FastSetImage(UndoList[UndoIndex]);
@@ -303,6 +311,8 @@ namespace n_ImageEditPanel
 		{}
 		public void RefreshPen()
 		{
+			DrawPen?.Dispose();
+			DrawBrush?.Dispose();
 			DrawPen= new Pen(this.PenColor , (float)PenW);
  			if(isRoundPen)
  			{
@@ -403,6 +413,8 @@ namespace n_ImageEditPanel
 				UndoList[UndoIndex] = new Bitmap(BackBitmap);
 				UndoIndex++;
 				UndoIndex %= UndoList.Length;
+				// The slot after the newest snapshot stays empty, so undo stops at the oldest.
+				UndoList[UndoIndex] = null;
 				
  				// The first left click after a rotation ends rotation mode, and the owner is told
  				// to disable the rotation control.

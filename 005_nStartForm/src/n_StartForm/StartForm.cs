@@ -215,6 +215,11 @@ namespace n_StartForm{
 				if (components != null){ 
 					components.Dispose();
 				}
+				back.Dispose();
+				if(ship != null) ship.Dispose();
+				fText.Dispose();
+				logoBrush.Dispose();
+				foreach(Pen p in new Pen[]{BackPen1,BackPen2,BackPen3,ForePenA1,ForePenA2,ForePenA3,ForePenB1,ForePenB2,ForePenB3,ForePenC1,ForePenC2,ForePenC3}) p.Dispose();
 			}
 			base.Dispose( disposing );
 		}
