@@ -9,10 +9,13 @@ using n_FuncIns;
 using n_GUIset;
 using n_HardModule;
 using n_ImagePanel;
+using n_ModuleLibDecoder;
 using n_ModuleLibPanel;
 using n_MyObject;
 using n_OS;
 using n_StartFile;
+using n_UIModule;
+using n_UserModule;
 using Xunit;
 
 public class CanvasTests
@@ -95,6 +98,46 @@ public class CanvasTests
 		// 跟随鼠标的中间状态不算一步
 		Call(p, "OnKeyDown", new KeyEventArgs(Keys.Control | Keys.Z));
 		Assert.Null(Get(p, m.Name));
+	}
+
+	// 悬停模式: 指针离开详细面板后它随即关闭, 接着在画布上的点击照常落到模块上
+	[Fact]
+	public void LeavingTheLibraryDetailClosesItBeforeTheNextClick()
+	{
+		var p = Open();
+		int ty = MyModuleLibPanel.SY + 2 * ModuleTree.ItemView.PerHeight + 10;
+		Mouse(p, "MouseDown", MouseButtons.Left, 50, ty);
+		Mouse(p, "MouseUp", MouseButtons.Left, 50, ty);
+		Mouse(p, "MouseMove", MouseButtons.None, 50, ty);
+		Assert.True(ModuleDetail.ShowDetail);
+		Mouse(p, "MouseMove", MouseButtons.None, 900, 600);
+		var led = Get(p, "led1");
+		Click(p, led.MidX, led.MidY);
+		Assert.True(led.isHighLight);
+	}
+
+	// 库目录: 隐藏文件夹里的子文件夹和子文件夹之后的条目都不显示
+	[Fact]
+	public void HiddenLibraryFolderHidesItsNestedFolderAndLaterItems()
+	{
+		string d = OS.SystemPrePath + "libtest" + OS.PATH_S, u = OS.DefaultUser;
+		System.IO.Directory.CreateDirectory(d);
+		System.IO.File.WriteAllText(d + "lib.txt", "<fold>hidden 070-130-180\n<fold>inner 070-130-180\n<item>A,\nm base\\led\\led.B,\n</item>\n</fold>\n<item>B,\nm base\\key\\key.B,\n</item>\n</fold>\n<fold>shown 070-130-180\n<item>C,\nm base\\led\\led.B,\n</item>\n</fold>\n");
+		System.IO.File.WriteAllText(d + "libconfig.txt", ",hidden,\n");
+		var (e, l, a) = (ModuleLibDecoder.deleEnterFolder, ModuleLibDecoder.deleLeaveFolder, ModuleLibDecoder.deleAddNode);
+		var log = new List<string>();
+		try {
+			OS.DefaultUser = "libtest";
+			ModuleLibDecoder.deleEnterFolder = (n, c) => log.Add("<" + n);
+			ModuleLibDecoder.deleLeaveFolder = () => log.Add(">");
+			ModuleLibDecoder.deleAddNode = (n, path) => log.Add(n);
+			ModuleLibDecoder.Init();
+		}
+		finally {
+			OS.DefaultUser = u;
+			(ModuleLibDecoder.deleEnterFolder, ModuleLibDecoder.deleLeaveFolder, ModuleLibDecoder.deleAddNode) = (e, l, a);
+		}
+		Assert.Equal(new[] { "<shown", "C", ">" }, log);
 	}
 
 	[Fact]
@@ -187,6 +230,25 @@ public class CanvasTests
 		Assert.Contains("//[链接] bz S ->#", p.VarToText());
 	}
 
+	// 同类接口不能相连: 第二次按下仍算按在接口上, 拖动不会移动模块
+	[Fact]
+	public void RefusedInterfacePortIsStillAPortPressAndDoesNotDragTheModule()
+	{
+		var p = Open();
+		var led = (HardModule)Get(p, "led1");
+		var b = (HardModule)Get(p, "board1");
+		foreach(var m in new[] { led, b }) {
+			m.InterfaceList = new[] { new[] { "", "interface_T", "I" } };
+			m.CreateIPortList();
+		}
+		Click(p, led.MidX + led.IPortList[0].MidX, led.MidY + led.IPortList[0].MidY - 6);
+		Assert.Same(led.IPortList[0], p.myModuleList.SelectIPort);
+		int x = b.MidX + b.IPortList[0].MidX, y = b.MidY + b.IPortList[0].MidY - 6, sx = b.SX;
+		Drag(p, x, y, x + 40, y);
+		Assert.Contains("同类端口", G.FlashBox.Controls[0].Text);
+		Assert.Equal(sx, b.SX);
+	}
+
 	[Fact]
 	public void BlankDragPansAndWheelZoomsAboutTheMouse()
 	{
@@ -271,5 +333,41 @@ public class CanvasTests
 		Call(p, "OnKeyDown", new KeyEventArgs(Keys.Control | Keys.Z));
 		Assert.Empty(p.myModuleList.ModuleList.OfType<FuncIns>());
 		Assert.NotNull(Get(p, "led1"));
+	}
+
+	// 控件面板上挨在一起的很多控件: 拖动其中一个时对齐候选 (随控件数平方增长) 都能放下
+	[Fact]
+	public void DragAmongManyControlsOnAPad()
+	{
+		var p = Open();
+		var led = (HardModule)Get(p, "led1");
+		UIModule u = null;
+		for(int i = 0; i < 25; i++) {
+			u = new UIModule(led);
+			u.Name = "c" + i;
+			u.SX = 600 + 3 * i;
+			u.SY = 300 + 3 * i;
+			p.myModuleList.Add(u);
+		}
+		int x = u.MidX, y = u.MidY;
+		Drag(p, x, y, x + 50, y + 100);
+		Near(x + 50, u.MidX);
+		Near(y + 100, u.MidY);
+	}
+
+	// 模块编辑器: 按住模块拖动时它跟着走; 类型未知的端口提示一次后照样画出
+	[Fact]
+	public void UserModuleFollowsDragAndPortOfUnknownTypeIsDrawn()
+	{
+		var m = new UserModule("m", 100, 100);
+		m.SetBackImage(new Bitmap(40, 20));
+		Assert.True(m.UserMouseDown(new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0), 105, 102));
+		m.UserMouseMove(null, 125, 132);
+		m.UserMouseMove(null, 135, 142);
+		Assert.Equal((130, 140), (m.X, m.Y));
+		var port = new UserPort("P", "LINE", ",IO,", "", "", E_DirType.LEFT, "");
+		using(var b = new Bitmap(50, 50))
+		using(var g = Graphics.FromImage(b))
+			Assert.Single(Modal(() => port.Draw(g, 0, false)));
 	}
 }

@@ -128,6 +128,19 @@ public class VarNoteTests
 		Assert.Equal(s, p.VarToText());
 	}
 
+	// 左边的把手 (7) 拖过最小宽度后继续拖: 右边缘不动, 宽度停在最后一次可取的值
+	[Fact]
+	public void NoteLeftHandleDraggedPastMinimumWidthKeepsItsRightEdge()
+	{
+		var n = (GNote)p.myModuleList.GetModuleFromName("note1");
+		int right = n.SX + n.Width, x = n.SX - 4, y = n.MidY;
+		p.M(x, y);
+		p.D(x, y);
+		foreach (int d in new[] { 100, 180, 250, 300 }) p.M(x + d, y);
+		p.U(x + 300, y);
+		Assert.Equal((20, right), (n.Width, n.SX + n.Width));
+	}
+
 	[Fact]
 	public void RenameInVarPanelReachesTheExpressionUsingIt()
 	{

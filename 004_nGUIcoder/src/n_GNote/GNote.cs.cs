@@ -294,10 +294,9 @@ namespace n_GNote
 
                             break;
                         case 7:
-                            // The left handle moves SX and shrinks the width by the same delta, so
-                            // the right edge stays fixed. SX is moved even when the width check
-                            // below rejects the step.
-                            this.SX += (mX - Last_mX);
+                            // The left handle shrinks the width and, once the width check below
+                            // accepts the step, moves SX by the same delta, so the right edge
+                            // stays fixed.
                             B_Width -= (mX - Last_mX);
                             break;
 
@@ -308,6 +307,7 @@ namespace n_GNote
                     // where it stopped.
                     if (B_Width >= 11)
                     {
+                        if (MouseSelectSizePort == 7) this.SX += (mX - Last_mX);
                         BaseWidth = B_Width;
                         Last_mX = mX;
                     }

@@ -89,10 +89,12 @@ namespace n_ModuleLibDecoder
 					string TitleName=MyLine.Remove(MyLine.Length-12).Remove(0,6);
 					Color c=Color.FromArgb(int.Parse(RGB[0]),int.Parse(RGB[1]),int.Parse(RGB[2]));
 					
+					// The outer folder's name and hiding are kept and restored once the nested
+					// folder closes; a folder inside a hidden folder is hidden too.
+					string OuterFolderName=CurrentFolderName;
+					bool OuterIgnore=ignoreFold;
 					CurrentFolderName=TitleName;
-					// ignoreFold is static and is reset by each <fold>, so after a nested folder
-					// closes it reflects the inner folder, not the outer one.
-					ignoreFold=!(LibConfig.IndexOf(","+CurrentFolderName+",")==-1);
+					ignoreFold=OuterIgnore || !(LibConfig.IndexOf(","+CurrentFolderName+",")==-1);
 					if(!Sale)
 					{
 						// Outside the sale edition, folders whose name starts with "temp" are
@@ -103,6 +105,8 @@ namespace n_ModuleLibDecoder
 					if(!ignoreFold) deleEnterFolder(TitleName,c);
 					Index++;
 					ReadFolderToNode(Line,ref Index);
+					CurrentFolderName=OuterFolderName;
+					ignoreFold=OuterIgnore;
 				}
 				else if(MyLine.StartsWith("<item>"))
 				{

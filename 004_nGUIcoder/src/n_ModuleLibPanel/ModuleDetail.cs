@@ -83,6 +83,7 @@ namespace n_ModuleLibPanel
 			// The polygon joins the tree item to the panel's left edge so the pointer can cross
 			// between them without the panel closing.
 			Point[] ArrayPoint={p1,p3,p4,p2};
+			if(TrigPath!=null)TrigPath.Dispose();
 			TrigPath=new GraphicsPath();
 			TrigPath.Reset();
 			TrigPath.AddPolygon(ArrayPoint);
@@ -109,8 +110,10 @@ namespace n_ModuleLibPanel
 						ModuleTree.CurrentItemView=null;
 					}
 					myModuleList=null;
+					ShowDetail=false;
 				}
 			}
+			LinkRegion.Dispose();
 			if(isMouseOn) myModuleList.UserMouseMove(mX-SX,mY-SY);
 		}
 		public static void Draw(Graphics g,int StartX,int StartY)
@@ -121,6 +124,7 @@ namespace n_ModuleLibPanel
 				GraphicsPath m_GraphicsPath=Shape.CreateRoundedRectanglePath(LibMarkRect);
 				g.DrawPath(AreaPen,m_GraphicsPath);
 				g.FillPath(BackPanelBrush,m_GraphicsPath);
+				m_GraphicsPath.Dispose();
 				if(TrigPath!=null)g.FillPath(BackPanelBrush,TrigPath);
 				myModuleList.DrawImage(g,StartX+SX,StartY+SY);
 				if(myModuleList.MouseOnObject!=null)DrawExtendMesImage(g,StartX+SX,StartY+SY);
@@ -172,6 +176,7 @@ namespace n_ModuleLibPanel
 			GraphicsPath ExtendPath=Shape.CreateRoundedRectanglePath(ModuleMesPanelRect);
 			
 			g.FillPath(ModuleMesBackBrush,ExtendPath);
+			ExtendPath.Dispose();
 
 			PanelStartY+=5;
 			g.DrawString(mm.UserName+":",n_MesPanel.MesPanel.extendHeadFont,Brushes.DarkOrange,PanelStartX+tLeftHead,PanelStartY);
@@ -248,6 +253,7 @@ namespace n_ModuleLibPanel
 				// The picture list is a comma-separated list of file names relative to the
 				// module's base path; empty means no pictures.
 				string ImageFileName=((HardModule)LastMouseOnObject).ModuleImageList;
+				if(ModuleImageList!=null)foreach(Image im in ModuleImageList)im.Dispose();
 				ModuleImageList=null;
 				if(ImageFileName!="")
 				{

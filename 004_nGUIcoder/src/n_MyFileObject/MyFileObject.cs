@@ -366,13 +366,13 @@ namespace n_MyFileObject
                         if (LinkIPort == null || NormalIPort == null)
                         {
                             G.FlashBox.Run("只能把需求端口和提供端口连接起来, 而不能连接同类端口");
-                            break;
+                            return true;
                         }
 
 						if (LinkIPort.Owner==NormalIPort.Owner)
 						{
 							G.FlashBox.Run("接口不能连接到自身上");
-							break;
+							return true;
 						}
 
 						//20040217引入如下操作
@@ -381,7 +381,7 @@ namespace n_MyFileObject
                         if (LinkType != NorType)
                         {
                             G.FlashBox.Run("接口类型不相同, 无法连接: " + LinkType + " - " + NorType);
-                            break;
+                            return true;
                         }
 
                         //变更目标接口

@@ -1023,8 +1023,17 @@ namespace n_MyObjectList
         {
             // The list is rebuilt from zero on every scan. It holds 6 edge and centre entries per
             // other control, plus up to 2 stacking entries per ordered pair. The ordered pairs
-            // grow quadratically against the 1000-slot array.
+            // grow quadratically, so the array is enlarged when the controls could overflow it.
             AutoLocationLength = 0;
+            int n = 0;
+            for (int i = 0; i < ModuleList.Length; i++)
+            {
+                if (ModuleList[i] is UIModule) n++;
+            }
+            if (6 * n + 2 * n * n > AutoLocationList.Length)
+            {
+                AutoLocationList = new AutoLocation[6 * n + 2 * n * n];
+            }
             for (int i = 0; i < ModuleList.Length; i++)
             {
                 if (ModuleList[i] == null || !(ModuleList[i] is UIModule))
@@ -1370,7 +1379,7 @@ namespace n_MyObjectList
             {
                 UIModule m1 = AutoLocationList[i].UIModule0;
 
-                if (AutoLocationList[i].NearType == AutoLocation.ZWIRE2)
+                if (AutoLocationList[i].NearType == AutoLocation.ZWIRE)
                 {
                     if (x + m.Width / 2 > m1.SX + m1.Width / 2 - limit && x + m.Width / 2 < m1.SX + m1.Width / 2 + limit)
                     {

@@ -260,7 +260,7 @@ namespace n_Shape
             }
             // Mirror switches which end the curve starts from, so the path keeps the caller's
             // A-to-B direction and the pen's end arrow points at the caller's B.
-            if (Mirror == true)
+            if (Mirror == false)
                 g.DrawBezier(LinePen, AX, AY, one, oney, two, twoy, BX, BY);
             else
                 g.DrawBezier(LinePen, BX, BY, two, twoy, one, oney, AX, AY);

@@ -179,6 +179,8 @@ namespace n_UserModule
             isMouseIn = isMouseInModule(mX, mY);
             if (isMousePress == true)
             {
+                X += mX - Last_mX;
+                Y += mY - Last_mY;
                 Last_mX = mX;
                 Last_mY = mY;
             }

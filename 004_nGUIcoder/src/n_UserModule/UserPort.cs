@@ -84,8 +84,8 @@ namespace n_UserModule
             //************************************
             Brush b = null;
 
-            // Only "MASTER" and "CLIENT" are drawn; any other type shows a box and then reaches
-            // FillEllipse with a null brush.
+            // Only "MASTER" and "CLIENT" are filled; any other type shows a box and is drawn
+            // without the filled dot.
             if( FuncType == "MASTER" )
             {
                 b = Brushes.Red;
@@ -97,7 +97,8 @@ namespace n_UserModule
             else
                 MessageBox.Show( "<Module Draw> 未知的端口类型: " + FuncType );
 
-            g.FillEllipse( b, x1, y1, Port2R, Port2R );
+            if( b != null )
+                g.FillEllipse( b, x1, y1, Port2R, Port2R );
 
             switch( DirType )
             {
