@@ -1,8 +1,10 @@
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Runtime.Serialization.Formatters.Binary;
 using System.Windows.Forms;
 using n_ControlCenter;
+using n_GUIcoder;
 using n_HardModule;
 using n_ImagePanel;
 using n_OS;
@@ -28,6 +30,96 @@ public class ControlTests
 		var f = new v_GForm.GForm(FileName);
 		f.Show();
 		return f;
+	}
+
+	// 事件块 e1 (事件名 ev) 接到结束块 e2, mid 为夹在中间的指令块 w1
+	static string Event(string ev, string mid = "")
+	{
+		string s = "//[EventIns],\n//[名称] e1,\n//[参数] " + ev + ",\n//[坐标] X = 500,\n//[坐标] Y = 300,\n//[角度] 0,\n//[展开] True,\n//[/EventIns],\n" + mid
+			+ "//[CondiEndIns],\n//[名称] e2,\n//[坐标] X = 500,\n//[坐标] Y = 340,\n//[角度] 0,\n//[/CondiEndIns],\n";
+		string p = mid == "" ? "e1" : "w1";
+		if(mid != "") s += "//[指令链接] e1 NextIns -> w1,\n//[指令链接] w1 PreIns -> e1,\n";
+		return s + "//[指令链接] " + p + " NextIns -> e2,\n//[指令链接] e2 PreIns -> " + p + ",\n//[Event结构链接] e1 CondiEnd -> e2,\n";
+	}
+
+	static void Paint(ImagePanel p)
+	{
+		using(var b = new Bitmap(p.Width, p.Height))
+		using(var g = Graphics.FromImage(b))
+			typeof(ImagePanel).GetMethod("OnPaint", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+				.Invoke(p, new object[] { new PaintEventArgs(g, new Rectangle(0, 0, p.Width, p.Height)) });
+	}
+
+	// 模块文件已不存在的组件连同其事件设置一起略去并提示; 它的事件块留下, 画布照常绘制
+	[Fact]
+	public void Open_ComponentWithMissingModuleFile_IsDroppedAndCanvasPaints()
+	{
+		string gone = "//[组件],\n//[组件路径] LIB base\\gone\\gone.B,\n//[名称] gone1,\n//[语言] c,\n//[坐标] X = 180,\n//[坐标] Y = 300,\n//[事件] pressed -> gone1_按下时,\n//[组件结束],\n";
+		var f = Open(LedD, gone + Event("gone1_按下时") + LedD);
+		ImagePanel p = G.CGPanel;
+		Assert.Null(p.myModuleList.GetModuleFromName("gone1"));
+		Assert.NotNull(p.myModuleList.GetModuleFromName("led1"));
+		Paint(p);
+		Assert.NotNull(p.myModuleList.GetModuleFromName("e1"));
+		f.Close();
+		Assert.Contains("不存在的文件", n_Debug.Warning.ErrorLoadMessage);
+		n_Debug.Warning.ErrorLoadMessage = null;
+	}
+
+	// 接在另一个非主控模块上的模块, 其代码归入那个模块所在的主控板 (board2, 第二段程序)
+	[Fact]
+	public void Code_ModuleChainedThroughLaterModule_GoesToThatModulesBoard()
+	{
+		string board2 = "//[组件],\n//[组件路径] LIB base\\board\\board.B,\n//[名称] board2,\n//[语言] c,\n//[坐标] X = 700,\n//[坐标] Y = 260,\n//[组件结束],\n";
+		var f = Open(LedD, board2 + Key.Replace("board1 D3", "board2 D3") + "//[链接] led1 D ->#5 key1 K,\n");
+		string code = G.CGPanel.VarToText();
+		f.Close();
+		Assert.True(code.IndexOf("led1.driver.D = key1.K;") > code.LastIndexOf("#define $run$"));
+	}
+
+	// 转为 Python 时, 等待块写成 while not (...)
+	[Fact]
+	public void Python_WaitBlockUsesNot()
+	{
+		var f = Open(LedD, LedD + Event("led1_测试", "//[WaitIns],\n//[名称] w1,\n//[参数] ?bool,\n//[坐标] X = 500,\n//[坐标] Y = 320,\n//[角度] 0,\n//[/WaitIns],\n"));
+		GUIcoder.CodePython = true;
+		string code = GUIcoder.GetUserCode(true, 0, G.CGPanel.myModuleList);
+		GUIcoder.CodePython = false;
+		f.Close();
+		Assert.Contains("\twhile not (", code);
+	}
+
+	// 临时模块库中的一个模块文件 (type.M, type.B), flags 为附加的配置行
+	static HardModule NewModule(string type, string flags)
+	{
+		string d = OS.ModuleLibPath + "uitest" + OS.PATH_S;
+		Directory.CreateDirectory(d);
+		using(FileStream fs = File.Create(d + type + ".M"))
+		{
+			new BinaryFormatter().Serialize(fs, "//[配置信息开始],\n//[Version] 1,\n//[基本名称] " + type + ",\n//[Size] 80 60,\n" + flags + "//[DriverFilePath] uitest" + OS.PATH_S + type + ".B,\n//[配置信息结束],\n");
+			new BinaryFormatter().Serialize(fs, new Bitmap(8, 8));
+		}
+		File.WriteAllText(d + type + ".B", "//[配置信息开始],\n//[语言列表] c,\n//[组件名称] " + type + " " + type + ",\n//[配置信息结束],\n");
+		return GUIcoder.GetModuleFromMacroFile(d + type + ".M");
+	}
+
+	// 控制面板上的摄像头 (模块放缩 0.5: 高 30): Y 轴向下时中心在顶边下方半个高度处
+	[Fact]
+	public void Code_CameraCentreIsHalfItsHeightBelowItsTop()
+	{
+		var f = Open();
+		var ml = G.CGPanel.myModuleList;
+		var ch = NewModule("Chan", "//[isClientChannel] True,\n");
+		ch.SetUserValue("ch1", "c", 40, 400, 0, false);
+		ml.Add(ch);
+		foreach(var (type, name, y) in new[] { ("ControlPad", "pad1", 100), ("Camera", "cam1", 200) }) {
+			var h = NewModule(type, "//[isClientModule] True,\n" + (type == "ControlPad" ? "//[isClientControlPad] True,\n" : ""));
+			h.SetUserValue(name, "c", 100, y, 0, false);
+			ml.Add(new n_UIModule.UIModule(h));
+		}
+		string code = G.CGPanel.VarToText();
+		f.Close();
+		Assert.Contains("\tcam1.Y = 115;\n", code);
 	}
 
 	[Fact]
@@ -92,10 +184,7 @@ public class ControlTests
 		ImagePanel p = G.CGPanel;
 		Assert.Equal("bool", ((n_GVar.GVar)p.myModuleList.GetModuleFromName("flag")).VarType);
 		ControlCenter.Simulate();
-		using(var b = new Bitmap(p.Width, p.Height))
-		using(var g = Graphics.FromImage(b))
-			typeof(ImagePanel).GetMethod("OnPaint", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-				.Invoke(p, new object[] { new PaintEventArgs(g, new Rectangle(0, 0, p.Width, p.Height)) });
+		Paint(p);
 		Assert.True(G.SimulateMode);
 		ControlCenter.Simulate();
 		f.Close();

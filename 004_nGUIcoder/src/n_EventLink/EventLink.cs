@@ -113,7 +113,7 @@ namespace n_EventLink
                 if( !EventList[ i ].isOK )
                     SearchNoteData( EventList[ i ] );
 
-                if( EventList[ i ].Target is EventIns )
+                if( EventList[ i ].Target is EventIns && EventList[ i ].EventSource != null )
                 {
                     EventIns t = ( EventIns )EventList[ i ].Target;
                     MyFileObject s = ( MyFileObject )EventList[ i ].EventSource;

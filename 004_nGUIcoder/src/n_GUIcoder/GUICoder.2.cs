@@ -582,8 +582,12 @@ namespace n_GUIcoder
             } // if 
 
             // A non-controller module takes the index of the module its first port connects to.
-            // This is a single pass, so the index only comes out right if that owner's own index
-            // was already final.
+            // The pass repeats until no index changes, so a module chained through another
+            // non-controller also gets the controller's index, whatever the list order.
+            bool Changed;
+            do
+            {
+            Changed = false;
             for (int i = 0; i < ml.Length; i++) 
             {
                 if (ml[i] == null) 
@@ -616,9 +620,12 @@ namespace n_GUIcoder
                         continue; 
                     }
 
+                    if (mdl.ChipIndex != firstPort.TargetPort.Owner.ChipIndex)
+                        Changed = true;
                     mdl.ChipIndex = firstPort.TargetPort.Owner.ChipIndex; // 
                 }
             } // for
+            } while (Changed);
 // 非控制器模块取其首个端口所连接模块的代码段索引
 
             for (int i = 0; i < ml.Length; i++) 

@@ -911,7 +911,8 @@ namespace n_GUIcoder
 					// s0 is the element name in field 2; the saved handler name goes into field 0
 					// of the first matching event only. This needs module, so the path entry must
 					// come before events in the section. The panel link below is added even when
-					// no element matches.
+					// no element matches or the module could not be read.
+					if(module!=null)
 					for(int k=0;k<module.EventList.Length;k++)
 						if(module.EventList[k][2] == s0)
 						{
@@ -926,6 +927,7 @@ namespace n_GUIcoder
 				else if(oneItem[0]== "[接口]")
 				{
 					string s0 = oneItem[1];
+					if(module!=null)
 					for(int k=0;k<module.LinkInterfaceList.Length;k++)
 						if(module.LinkInterfaceList[k][2] == s0)
 						{
@@ -939,6 +941,7 @@ namespace n_GUIcoder
 					string s1 = oneItem[3];
 					// Unlike events and interfaces, every variable element with this name gets the
 					// value, not just the first.
+					if(module!=null)
 					for(int k=0;k<module.VarList.Length;k++)
 						if(module.VarList[k][2] == s0)
 						{

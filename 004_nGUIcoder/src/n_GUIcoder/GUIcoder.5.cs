@@ -96,7 +96,7 @@ namespace n_GUIcoder
                     RetString1Ins += AddInsSim(Tab, ChipIndex, m);
 
                     //根据运行方法，直接在前添加一行
-                    RetString1Ins += Tab + "while !(" + n.MyEXP.GetExpCode() +"): pass\n";
+                    RetString1Ins += Tab + "while not (" + n.MyEXP.GetExpCode() +"): pass\n";
                     m = m.NextIns;
 
                 }

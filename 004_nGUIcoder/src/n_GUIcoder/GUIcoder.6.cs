@@ -90,7 +90,7 @@ namespace n_GUIcoder
                     }
                     else
                     {
-                        n_Debug.Warning.WarningMessage = "请注意, 此硬件模块：" + a.Name + "占用了arduino的D0或者D1端口（串口）, 由于arduino下载程序也是通过串口通信, 两者会冲突. \n因此您在点击下载按钮前尽量先断开此硬件模块, 等下载完成后, 再把它连接到主控板上.";
+                        n_Debug.Warning.WarningMessage += "请注意, 此硬件模块：" + a.Name + "占用了arduino的D0或者D1端口（串口）, 由于arduino下载程序也是通过串口通信, 两者会冲突. \n因此您在点击下载按钮前尽量先断开此硬件模块, 等下载完成后, 再把它连接到主控板上. \n";
                     }
                 }
             }//scan port

@@ -164,7 +164,7 @@ static string ConvertClientGUI( int ChipIndex , MyObjectList ml , ref string Cli
 			OutCode += "\t" + m.Name + ".背景颜色 = " + m.BackColor.ToArgb() + ";\n";
 
 			// An empty title falls back to the file name.
-			if( m.Text != "" ) PanelEvent += "\t" + m.Name + ".设置标题_( \"" + m.Text + "\" );\n";
+			if( m.Text != "" ) PanelEvent += "\t" + m.Name + ".设置标题_( \"" + m.Text.Replace( "\\" , "\\\\" ).Replace( "\"" , "\\\"" ) + "\" );\n";
 			else PanelEvent += "\t" + m.Name + ".设置标题_( \"" + G.ccode.FileName + "\" );\n";
 
 			if( m.ExtendValue != "" )
@@ -192,7 +192,7 @@ static string ConvertClientGUI( int ChipIndex , MyObjectList ml , ref string Cli
 			OutCode += "\t" + m.Name + ".背景颜色 = " + m.BackColor.ToArgb() + ";\n";
 			OutCode += "\t" + m.Name + ".文字颜色 = " + m.ForeColor.ToArgb() + ";\n";
 
-			PanelEvent += "\t" + m.Name + ".设置内容_( \"" + m.Text + "\" );\n";
+			PanelEvent += "\t" + m.Name + ".设置内容_( \"" + m.Text.Replace( "\\" , "\\\\" ).Replace( "\"" , "\\\"" ) + "\" );\n";
 			PanelEvent += "\t" + m.Name + ".设置字体_( \"" + Common.GetStringFromFont( m.TextFont ) + "\" );\n";
 		}
 
@@ -206,7 +206,7 @@ static string ConvertClientGUI( int ChipIndex , MyObjectList ml , ref string Cli
 			OutCode += "\t" + m.Name + ".背景颜色 = " + m.BackColor.ToArgb() + ";\n";
 			OutCode += "\t" + m.Name + ".文字颜色 = " + m.ForeColor.ToArgb() + ";\n";
 
-			PanelEvent += "\t" + m.Name + ".设置内容_( \"" + m.Text + "\" );\n";
+			PanelEvent += "\t" + m.Name + ".设置内容_( \"" + m.Text.Replace( "\\" , "\\\\" ).Replace( "\"" , "\\\"" ) + "\" );\n";
 			PanelEvent += "\t" + m.Name + ".设置字体_( \"" + Common.GetStringFromFont( m.TextFont ) + "\" );\n";
 		}
 
@@ -231,7 +231,7 @@ static string ConvertClientGUI( int ChipIndex , MyObjectList ml , ref string Cli
 			OutCode += "\t" + m.Name + ".背景颜色 = " + m.BackColor.ToArgb() + ";\n";
 			OutCode += "\t" + m.Name + ".文字颜色 = " + m.ForeColor.ToArgb() + ";\n";
 
-			PanelEvent += "\t" + m.Name + ".设置内容_( \"" + m.Text + "\" );\n";
+			PanelEvent += "\t" + m.Name + ".设置内容_( \"" + m.Text.Replace( "\\" , "\\\\" ).Replace( "\"" , "\\\"" ) + "\" );\n";
 			PanelEvent += "\t" + m.Name + ".设置字体_( \"" + Common.GetStringFromFont( m.TextFont ) + "\" );\n";
 		}
 
@@ -245,7 +245,7 @@ static string ConvertClientGUI( int ChipIndex , MyObjectList ml , ref string Cli
 			OutCode += "\t" + m.Name + ".背景颜色 = " + m.BackColor.ToArgb() + ";\n";
 			OutCode += "\t" + m.Name + ".文字颜色 = " + m.ForeColor.ToArgb() + ";\n";
 
-			PanelEvent += "\t" + m.Name + ".设置内容_( \"" + m.Text + "\" );\n";
+			PanelEvent += "\t" + m.Name + ".设置内容_( \"" + m.Text.Replace( "\\" , "\\\\" ).Replace( "\"" , "\\\"" ) + "\" );\n";
 			PanelEvent += "\t" + m.Name + ".设置字体_( \"" + Common.GetStringFromFont( m.TextFont ) + "\" );\n";
 		}
 
@@ -277,7 +277,7 @@ static string ConvertClientGUI( int ChipIndex , MyObjectList ml , ref string Cli
 			OutCode += "\t" + m.Name + ".背景颜色 = " + m.BackColor.ToArgb() + ";\n";
 			OutCode += "\t" + m.Name + ".文字颜色 = " + m.ForeColor.ToArgb() + ";\n";
 
-			PanelEvent += "\t" + m.Name + ".设置内容_( \"" + m.Text + "\" );\n";
+			PanelEvent += "\t" + m.Name + ".设置内容_( \"" + m.Text.Replace( "\\" , "\\\\" ).Replace( "\"" , "\\\"" ) + "\" );\n";
 			PanelEvent += "\t" + m.Name + ".设置字体_( \"" + Common.GetStringFromFont( m.TextFont ) + "\" );\n";
 		}
 
@@ -523,7 +523,7 @@ static string ConvertClientGUI( int ChipIndex , MyObjectList ml , ref string Cli
 			OutCode += "\t" + m.Name + ".OS_RolY = " + (m.Height/2) + ";\n";
 
 			OutCode += "\t" + m.Name + ".X = " + (RelX+m.Width/2) + ";\n";
-			OutCode += "\t" + m.Name + ".Y = " + (RelY-m.Height/2) + ";\n";
+			OutCode += "\t" + m.Name + ".Y = " + (MyControl.Y_Default?(RelY+m.Height/2):(RelY-m.Height/2)) + ";\n";
 
 			OutCode += "\t" + m.Name + ".宽度 = " + m.Width + ";\n";
 			OutCode += "\t" + m.Name + ".高度 = " + m.Height + ";\n";

@@ -150,16 +150,15 @@ namespace n_GUIcoder
         {
             // The module file holds two serialized objects in order: the config text first, then
             // the background image. Reading them in another order fails the casts.
-            Stream fs;
-            fs = File.Open(FullPath, FileMode.Open);
-
+            string svalue;
+            using (Stream fs = File.Open(FullPath, FileMode.Open))
+            {
             BinaryFormatter bft = new BinaryFormatter();
             bft.Binder = new ModuleFileBinder();
 
-            string svalue = (string)bft.Deserialize(fs);
+            svalue = (string)bft.Deserialize(fs);
             BackImage = (Image)bft.Deserialize(fs);
-
-            fs.Close();
+            }
 
 
 
