@@ -639,8 +639,8 @@ namespace n_GUIcoder
                     if (mdl.LinkInterfaceList.Length == 0)
                         continue; 
 
-                    // Only the first linked interface is looked at. The module found is not used,
-                    // so this loop assigns nothing.
+                    // Only the first linked interface is looked at; the module takes the index of
+                    // the module it names.
                     string Target = mdl.LinkInterfaceList[0][0];
                     string TargetModuleName = Target.Split('.')[0];
                   // 如果端口关系都不存在，就不用继续搜索了 
@@ -651,6 +651,7 @@ namespace n_GUIcoder
 
                   // 获得模块关联关系列表
                     MyObject mo = GPanel.myModuleList.GetModuleFromName(TargetModuleName);
+                    if (mo != null) mdl.ChipIndex = mo.ChipIndex;
                 } // if (ml...)
             } // for
 
