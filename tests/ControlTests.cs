@@ -90,7 +90,7 @@ public class ControlTests
 	}
 
 	// 临时模块库中的一个模块文件 (type.M, type.B), flags 为附加的配置行
-	static HardModule NewModule(string type, string flags)
+	internal static HardModule NewModule(string type, string flags)
 	{
 		string d = OS.ModuleLibPath + "uitest" + OS.PATH_S;
 		Directory.CreateDirectory(d);

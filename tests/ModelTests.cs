@@ -1,13 +1,9 @@
 using System.Drawing;
-using System.IO;
-using System.Runtime.Serialization.Formatters.Binary;
 using c_MyObjectSet;
 using n_GNote;
-using n_GUIcoder;
 using n_GUIset;
 using n_MyObjectList;
 using n_NotePanel;
-using n_OS;
 using n_RA;
 using n_UIModule;
 using n_ValueSet;
@@ -18,15 +14,7 @@ public class ModelTests
 	// 在临时模块库中做一个客户端控件模块, 载入后放进列表
 	static UIModule NewControl(MyObjectList ml, string name, int x, int y, int w)
 	{
-		string d = OS.ModuleLibPath + "uitest" + OS.PATH_S;
-		Directory.CreateDirectory(d);
-		using(FileStream fs = File.Create(d + "btn.M"))
-		{
-			new BinaryFormatter().Serialize(fs, "//[配置信息开始],\n//[Version] 1,\n//[基本名称] Button,\n//[Size] 80 30,\n//[isClientModule] True,\n//[DriverFilePath] uitest" + OS.PATH_S + "btn.B,\n//[配置信息结束],\n");
-			new BinaryFormatter().Serialize(fs, new Bitmap(8, 8));
-		}
-		File.WriteAllText(d + "btn.B", "//[配置信息开始],\n//[语言列表] c,\n//[组件名称] Button 按钮,\n//[控件属性] 背景颜色,\n//[配置信息结束],\n");
-		var h = GUIcoder.GetModuleFromMacroFile(d + "btn.M");
+		var h = ControlTests.NewModule("Button", "//[isClientModule] True,\n");
 		h.SetUserValue(name, "c", x, y, 0, false);
 		h.Width = w;
 		h.Height = 30;
