@@ -538,7 +538,7 @@ public class HardModule : MyFileObject
 						// A SimType 0 entry is drawn only when the data slot it names is non-zero.
 						// Its color comes from DataList[3+i], so DataList must have at least 3
 						// more entries than the highest index used.
-						if(SimList[i].SimType != 0 || DataList[SimList[i].Value1] != 0)
+						if(SimList[i].SimType != 0 || DataList[SimList[i].DataIndex] != 0)
 						{
 							if(SimList[i].SimType == 0)
 							{

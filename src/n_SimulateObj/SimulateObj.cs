@@ -18,7 +18,7 @@ namespace n_SimulateObj
 		public static D_PortRead delePortRead;
 		
 		public int SimType;
-		public int Value1;
+		public int DataIndex;
 		HardModule Owner;
 		Rectangle R;
 		Color LightColor = Color.Red;
@@ -33,7 +33,7 @@ namespace n_SimulateObj
 		{
 			string[] s = Line.Remove(0, 1).Split(',');	//'#'
 			SimType = int.Parse(s[0]);
-			Value1 = int.Parse(s[1]);
+			DataIndex = int.Parse(s[1]);
 			R = new Rectangle(int.Parse(s[2]), int.Parse(s[3]), int.Parse(s[4]), int.Parse(s[5]));
 		}
 		
@@ -47,7 +47,7 @@ namespace n_SimulateObj
 		{
 			float k = Owner.CScale;
 			RectangleF r = new RectangleF(x + R.X * k, y + R.Y * k, R.Width * k, R.Height * k);
-			int v = Owner.DataList[Value1];
+			int v = Owner.DataList[DataIndex];
 			if(SimType == 0) {
 				g.FillEllipse(new SolidBrush(LightColor), r);
 			}
@@ -69,7 +69,7 @@ namespace n_SimulateObj
 			if(SimType < 101 || !Inside(x, y)) return false;
 			if(SimType == 101) {
 				isPress = true;
-				Owner.DataList[Value1] = 1;
+				Owner.DataList[DataIndex] = 1;
 			}
 			if(SimType == 103 && deleOpenUart != null) deleOpenUart();
 			return true;
@@ -85,7 +85,7 @@ namespace n_SimulateObj
 		{
 			if(!isPress) return;
 			isPress = false;
-			Owner.DataList[Value1] = 0;
+			Owner.DataList[DataIndex] = 0;
 		}
 		
 		public void Close()
