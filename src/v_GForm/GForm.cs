@@ -149,8 +149,7 @@ namespace v_GForm
 			dlg.Title = "请选择文件";
 			if(!G.ccode.isStartFile)
 				dlg.InitialDirectory = G.ccode.FilePath;
-			DialogResult testDialogResult = dlg.ShowDialog();
-			if (testDialogResult == DialogResult.OK) {
+			if (dlg.ShowDialog() == DialogResult.OK) {
 				OpenFile(false,dlg.FileName);
 			}
 		}
@@ -161,9 +160,7 @@ namespace v_GForm
 			dlg.Title = "保存文件";
 			dlg.FileName = n_CCode.CCode.GetLinkboyFileName();
 			
-			DialogResult testDialogResult = dlg.ShowDialog();
-            
-			if (testDialogResult == DialogResult.OK) {
+			if (dlg.ShowDialog() == DialogResult.OK) {
 				string NewName = dlg.FileName;
 				// The extension check ignores case, and the extension is added only when it is
 				// missing.
@@ -183,9 +180,7 @@ namespace v_GForm
 			dlg.Title = "文件另存为...";
 			dlg.FileName =n_CCode.CCode.GetLinkboyFileName();;
 			
-			DialogResult testDialogResult = dlg.ShowDialog();
-            
-			if (testDialogResult == DialogResult.OK) {
+			if (dlg.ShowDialog() == DialogResult.OK) {
 				string NewName = dlg.FileName;
 				
 				if(!NewName.ToLower().EndsWith("."+OS.LinkboyFile)){
