@@ -160,20 +160,20 @@ namespace Launcher
             if (isSaved == false)
             {
                 ShowFirstMessage();
-                string tmpCnC = "为了用户可以直接双击打开项目文件(." + n_OS.OS.LinkboyFile + ")并进行编辑,\n";
-                tmpCnC += "系统将会关联此类文件的打开方式为:\n " + APath;
+                string Info = "为了用户可以直接双击打开项目文件(." + n_OS.OS.LinkboyFile + ")并进行编辑,\n";
+                Info += "系统将会关联此类文件的打开方式为:\n " + APath;
                 if (G.NotLinkboy == false)
                 {
-                    MessageBox.Show(tmpCnC);
+                    MessageBox.Show(Info);
                 }
                 bool Result = n_FileType.FileType.SaveRegFileType(APath, "." + n_OS.OS.LinkboyFile);
                 // A failed registration does not stop startup; the user is told to run as
                 // administrator or set the association by hand.
                 if (Result == false)
                 {
-                    tmpCnC = "关联[." + n_OS.OS.LinkboyFile + "]文件打开方式时失败, 请您右键选择\"以管理员身份运行\"打开此软件完成此关联操作\n";
-                    tmpCnC = tmpCnC + "或者您也可以手工设置[." + n_OS.OS.LinkboyFile + "]后缀名文件的打开方式为 " + n_OS.OS.USER + ".exe";
-                    MessageBox.Show(tmpCnC);
+                    Info = "关联[." + n_OS.OS.LinkboyFile + "]文件打开方式时失败, 请您右键选择\"以管理员身份运行\"打开此软件完成此关联操作\n";
+                    Info = Info + "或者您也可以手工设置[." + n_OS.OS.LinkboyFile + "]后缀名文件的打开方式为 " + n_OS.OS.USER + ".exe";
+                    MessageBox.Show(Info);
                 }
             }
         }
@@ -185,18 +185,18 @@ namespace Launcher
             if (isSaved == false)
             {
                 ShowFirstMessage();
-                string tmpCnC = "为了用户可以直接双击运行vex作品文件(.vex),\n";
-                tmpCnC = tmpCnC + "系统将会关联此类文件的打开方式为:\n " + VexFile;
+                string Info = "为了用户可以直接双击运行vex作品文件(.vex),\n";
+                Info = Info + "系统将会关联此类文件的打开方式为:\n " + VexFile;
                 if (G.NotLinkboy == false)
                 {
-                    MessageBox.Show(tmpCnC);
+                    MessageBox.Show(Info);
                 }
                 bool Result = n_FileType.FileType.SaveRegFileType(VexFile, ".vex");
                 if (Result == false)
                 {
-                    tmpCnC = "关联vex文件打开方式时失败, 请您右键选择\"以管理员身份运行\"打开此软件完成此关联操作\n";
-                    tmpCnC = tmpCnC + "或者您也可以手工设置[.vex]后缀名文件的打开方式为 remo-cv.exe";
-                    MessageBox.Show(tmpCnC);
+                    Info = "关联vex文件打开方式时失败, 请您右键选择\"以管理员身份运行\"打开此软件完成此关联操作\n";
+                    Info = Info + "或者您也可以手工设置[.vex]后缀名文件的打开方式为 remo-cv.exe";
+                    MessageBox.Show(Info);
                 }
             }
         }
@@ -209,18 +209,18 @@ namespace Launcher
             if (isSaved == false)
             {
                 ShowFirstMessage();
-                string tmpCnC = "为了用户可以直接双击打开音乐简谱旋律文件(.iny),\n";
-                tmpCnC = tmpCnC + "系统将会关联此类文件的打开方式为:\n " + VexFile;
+                string Info = "为了用户可以直接双击打开音乐简谱旋律文件(.iny),\n";
+                Info = Info + "系统将会关联此类文件的打开方式为:\n " + VexFile;
                 if (G.NotLinkboy == false)
                 {
-                    MessageBox.Show(tmpCnC);
+                    MessageBox.Show(Info);
                 }
                 bool Result = n_FileType.FileType.SaveRegFileType(VexFile, ".iny");
                 if (Result == false)
                 {
-                    tmpCnC = "关联iny音乐文件打开方式时失败, 请您右键选择\"以管理员身份运行\"打开此软件完成此关联操作\n";
-                    tmpCnC = tmpCnC + "或者您也可以手工设置[.iny]后缀名文件的打开方式为 MusicBox.exe";
-                    MessageBox.Show(tmpCnC);
+                    Info = "关联iny音乐文件打开方式时失败, 请您右键选择\"以管理员身份运行\"打开此软件完成此关联操作\n";
+                    Info = Info + "或者您也可以手工设置[.iny]后缀名文件的打开方式为 MusicBox.exe";
+                    MessageBox.Show(Info);
                 }
             }
         }
