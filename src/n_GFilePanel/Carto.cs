@@ -179,19 +179,19 @@ namespace Launcher
         }
         static public void FileExternNameReg_Remo()
         {
-            string VexFile = n_OS.OS.SystemRoot + "remo-base.exe";
+            string APath = n_OS.OS.SystemRoot + "remo-base.exe";
 
-            bool isSaved = n_FileType.FileType.isSaveRegFileType(VexFile, ".vex");
+            bool isSaved = n_FileType.FileType.isSaveRegFileType(APath, ".vex");
             if (isSaved == false)
             {
                 ShowFirstMessage();
                 string Info = "为了用户可以直接双击运行vex作品文件(.vex),\n";
-                Info = Info + "系统将会关联此类文件的打开方式为:\n " + VexFile;
+                Info = Info + "系统将会关联此类文件的打开方式为:\n " + APath;
                 if (G.NotLinkboy == false)
                 {
                     MessageBox.Show(Info);
                 }
-                bool Result = n_FileType.FileType.SaveRegFileType(VexFile, ".vex");
+                bool Result = n_FileType.FileType.SaveRegFileType(APath, ".vex");
                 if (Result == false)
                 {
                     Info = "关联vex文件打开方式时失败, 请您右键选择\"以管理员身份运行\"打开此软件完成此关联操作\n";
@@ -203,19 +203,19 @@ namespace Launcher
 
         static public void FileExternNameReg_Iny()
         {
-            string VexFile = n_OS.OS.SystemRoot + "MusicBox.exe";
+            string APath = n_OS.OS.SystemRoot + "MusicBox.exe";
 
-            bool isSaved = n_FileType.FileType.isSaveRegFileType(VexFile, ".iny");
+            bool isSaved = n_FileType.FileType.isSaveRegFileType(APath, ".iny");
             if (isSaved == false)
             {
                 ShowFirstMessage();
                 string Info = "为了用户可以直接双击打开音乐简谱旋律文件(.iny),\n";
-                Info = Info + "系统将会关联此类文件的打开方式为:\n " + VexFile;
+                Info = Info + "系统将会关联此类文件的打开方式为:\n " + APath;
                 if (G.NotLinkboy == false)
                 {
                     MessageBox.Show(Info);
                 }
-                bool Result = n_FileType.FileType.SaveRegFileType(VexFile, ".iny");
+                bool Result = n_FileType.FileType.SaveRegFileType(APath, ".iny");
                 if (Result == false)
                 {
                     Info = "关联iny音乐文件打开方式时失败, 请您右键选择\"以管理员身份运行\"打开此软件完成此关联操作\n";
