@@ -1173,7 +1173,7 @@ namespace n_GUIcoder
 			}
 
 			//从模块各元素中提取接口
-			int vc2 = 0;
+			int interfaceCount = 0;
 			string[][] interfaceStringTemp = new string[vcount][];
 			for(int i=0;i<vcount;i++)
 			{
@@ -1181,72 +1181,72 @@ namespace n_GUIcoder
 				// at this point.
 				if(configListTemp[i][1].StartsWith("interface_"))
 				{
-					interfaceStringTemp[vc2] = configListTemp[i];
-					vc2 ++;
+					interfaceStringTemp[interfaceCount] = configListTemp[i];
+					interfaceCount ++;
 				}
 			}
-			cModule.InterfaceList = new string[vc2][];
-			for(int i=0;i<vc2;i++)
+			cModule.InterfaceList = new string[interfaceCount][];
+			for(int i=0;i<interfaceCount;i++)
 			{
 				cModule.InterfaceList[i] = interfaceStringTemp[i];
 			}
 
 			//初始化模块的连接接口元素
-			int vc4 = 0;
+			int linkInterfaceCount = 0;
 			string[][] linkInterfaceStringTemp = new string[vcount][];
 			for(int i=0;i<vcount;i++)
 			{
 				if(configListTemp[i][1].StartsWith("linkinterface_"))
 				{
-					linkInterfaceStringTemp[vc4] = configListTemp[i];
+					linkInterfaceStringTemp[linkInterfaceCount] = configListTemp[i];
 					// This clears the tag slot in the same array that ElementList already holds,
 					// so ElementList also sees an empty first field for link interfaces, events
 					// and link variables. ModuleConfig later writes the saved value into this
 					// slot.
-					linkInterfaceStringTemp[vc4][0] = "";
-					vc4 ++;
+					linkInterfaceStringTemp[linkInterfaceCount][0] = "";
+					linkInterfaceCount ++;
 				}
 			}
-			cModule.LinkInterfaceList = new string[vc4][];
-			for(int i=0;i<vc4;i++)
+			cModule.LinkInterfaceList = new string[linkInterfaceCount][];
+			for(int i=0;i<linkInterfaceCount;i++)
 			{
 				cModule.LinkInterfaceList[i] = linkInterfaceStringTemp[i];
 			}
 
 			//从模块各元素中提取事件
-			int vc3 = 0;
+			int eventCount = 0;
 			string[][] eventStringTemp = new string[vcount][];
 			for(int i=0;i<vcount;i++)
 			{
 				if(configListTemp[i][1] == "event")
 				{
-					eventStringTemp[vc3] = configListTemp[i];
-					eventStringTemp[vc3][0] = "";
-					vc3 ++;
+					eventStringTemp[eventCount] = configListTemp[i];
+					eventStringTemp[eventCount][0] = "";
+					eventCount ++;
 				}
 			}
-			cModule.EventList = new string[vc3][];
-			for(int i=0;i<vc3;i++)
+			cModule.EventList = new string[eventCount][];
+			for(int i=0;i<eventCount;i++)
 			{
 				cModule.EventList[i] = eventStringTemp[i];
 			}
 
 
 			//初始化模块的连接变量元素
-			int vc5 = 0;
+			int linkVarCount = 0;
 			string[][] linkVarStringTemp = new string[vcount][];
 			for(int i=0;i<vcount;i++)
 			{
 				if(configListTemp[i][1].StartsWith("linkconst_")
 					|| configListTemp[i][1].StartsWith("linkvar_") )
 				{
-					linkVarStringTemp[vc5] = configListTemp[i];
-					linkVarStringTemp[vc5][0] = "";
-					vc5 ++;
+					linkVarStringTemp[linkVarCount] = configListTemp[i];
+					linkVarStringTemp[linkVarCount][0] = "";
+					linkVarCount ++;
 				}
 			}
-			cModule.VarList = new string[vc5][];
-			for(int i=0;i<vc5;i++)
+			cModule.VarList = new string[linkVarCount][];
+			for(int i=0;i<linkVarCount;i++)
 			{
 				cModule.VarList[i] = linkVarStringTemp[i];
 			}

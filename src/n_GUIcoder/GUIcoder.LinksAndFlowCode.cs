@@ -115,7 +115,7 @@ namespace n_GUIcoder
                     ExtendMemberMes[ExtendMemberMesIndex].InnerName = InnerName;
                     ExtendMemberMes[ExtendMemberMesIndex].UserName = UserName;
                     ExtendMemberMes[ExtendMemberMesIndex].Type = Type;
-                    string MMMM = "";
+                    string MemberText = "";
                     // Member body runs to </member>; i jumps to the closing tag so body lines are
                     // not reparsed as tags.
                     for (int j = i + 1; j < Mes_Line.Length; j++)
@@ -123,12 +123,12 @@ namespace n_GUIcoder
                         if (Mes_Line[j].StartsWith("</member>"))
                         {
                             i = j;
-                            MMMM = MMMM.TrimEnd('\n');
+                            MemberText = MemberText.TrimEnd('\n');
                             break;
                         }
-                        MMMM += Mes_Line[j] + "\n";
+                        MemberText += Mes_Line[j] + "\n";
                     }
-                    ExtendMemberMes[ExtendMemberMesIndex].Mes = MMMM;
+                    ExtendMemberMes[ExtendMemberMesIndex].Mes = MemberText;
                     ExtendMemberMesIndex ++;
                 }
             }

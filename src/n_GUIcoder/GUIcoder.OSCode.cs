@@ -48,13 +48,13 @@ namespace n_GUIcoder
 			string ini =
 				null;
 
-			string vhini =
+			string memInit =
 				null;
 
-			string exini =
+			string otherInit =
 				null;
 
-			string rwini =
+			string controlInit =
 				null;
 
 			bool hasVHRemoModule =
@@ -92,21 +92,21 @@ namespace n_GUIcoder
 						// Contain and the type check.
 						if( m != null && m.isControlModule )
 						{
-							rwini =
-								 rwini +
+							controlInit =
+								 controlInit +
 								 "\t" + m.Name + ".OS_init();\n";
 						}
 						else
 						if( m.ImageName.StartsWith( "MEM_" ) )
 						{
-							vhini =
-								 vhini +
+							memInit =
+								 memInit +
 								 "\t" + m.Name + ".OS_init();\n";
 						}
 						else
 						{
-							exini =
-								 exini +
+							otherInit =
+								 otherInit +
 								 "\t" + m.Name + ".OS_init();\n";
 						}
 					}
@@ -173,7 +173,7 @@ namespace n_GUIcoder
 
             // Init order is fixed: control modules first, then MEM_ modules, then the rest,
             // regardless of list order.
-            ini = rwini + vhini + exini;
+            ini = controlInit + memInit + otherInit;
 
             if (hasVHRemoModule)
             {

@@ -220,11 +220,11 @@ namespace n_GUIcoder
             Shape.GetArea(vGPanel.myModuleList, ref x1, ref y1, ref x2, ref y2);
 
              
-            int AiffLibWidth =vGPanel.Width -  ModuleTree.Width; 
+            int CanvasWidth =vGPanel.Width -  ModuleTree.Width; 
             // The horizontal centre is taken over the part of the panel right of the module tree.
             // For example, with a panel width of 1000, a tree width of 200 and a box from 100 to
-            // 500, AiffLibWidth is 800 and StartX = -(300 - 400 - 200) = 300.
-            vGPanel.StartX = 0 - ((x2 + x1) / 2 - AiffLibWidth / 2 - ModuleTree.Width);
+            // 500, CanvasWidth is 800 and StartX = -(300 - 400 - 200) = 300.
+            vGPanel.StartX = 0 - ((x2 + x1) / 2 - CanvasWidth / 2 - ModuleTree.Width);
             vGPanel.StartY = 0 - ((y2 + y1) / 2 - vGPanel.Height / 2);         
 
 
