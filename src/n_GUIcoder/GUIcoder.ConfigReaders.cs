@@ -239,18 +239,15 @@ namespace n_GUIcoder
 						if(j!=oneItem.Length-1)
 							paramString += " ";
 					}
-					string newParamString;
 					// Old event suffixes are renamed after the tokens are joined, so saved files
 					// using the former names load as the current ones.
 					if(paramString.IndexOf("_系统空闲时")!=-1)
 					{
-						newParamString = paramString.Replace("_系统空闲时","_反复执行");
-						paramString = newParamString;
+						paramString = paramString.Replace("_系统空闲时","_反复执行");
 					}
 					if(paramString.IndexOf("_系统启动时")!=-1)
 					{
-						newParamString = paramString.Replace("_系统启动时","_初始化");
-						paramString = newParamString;
+						paramString = paramString.Replace("_系统启动时","_初始化");
 					}
 
 				}
@@ -899,13 +896,11 @@ namespace n_GUIcoder
 					//兼容旧版事件名称
 					if(s1.IndexOf("_系统空闲时")!=-1)
 					{
-						string NewString = s1.Replace("_系统空闲时","_反复执行");
-						s1 = NewString;
+						s1 = s1.Replace("_系统空闲时","_反复执行");
 					}
 					if(s1.IndexOf("_系统启动时")!=-1)
 					{
-						string NewString = s1.Replace("_系统启动时","_初始化");
-						s1 = NewString;
+						s1 = s1.Replace("_系统启动时","_初始化");
 					}
 					
 					// s0 is the element name in field 2; the saved handler name goes into field 0
@@ -1129,8 +1124,7 @@ namespace n_GUIcoder
 						configListTemp = new string[ ConfigList.Length - 1 ][];
 						break;
 					case "[元素子项]":
-						string[] subString = String.Join(" ",ConfigList[i]).Split(' ');
-						configListTemp[vcount] = subString;
+						configListTemp[vcount] = String.Join(" ",ConfigList[i]).Split(' ');
 						vcount ++;
 						break;
 					default:

@@ -75,11 +75,8 @@ namespace n_GUIcoder
                     // inner = [1], user = [2]. Fewer than three fields throws.
                     string Vars = Mes_Line[i].Remove(Mes_Line[i].Length - 1);
                     string[] NameVars = Vars.Split(' ');
-                    string InnerName, UserName;
-                    InnerName = NameVars[1];
-                    UserName = NameVars[2];
-                    mm.InnerName = InnerName;
-                    mm.UserName = UserName;
+                    mm.InnerName = NameVars[1];
+                    mm.UserName = NameVars[2];
                     // This loop only finds </name>; i is not moved past it, so lines inside the
                     // name block are scanned again by the outer loop.
                     for (int j = i + 1; j < Mes_Line.Length; j++)
@@ -176,8 +173,7 @@ namespace n_GUIcoder
 			int ColorIdx = LinkText[3].IndexOf('#');
 			if ( ColorIdx != -1 ) 
 			{
-				string cis = LinkText[3].Remove(0,ColorIdx+1);
-				p.ColorIndex = int.Parse( cis );
+				p.ColorIndex = int.Parse( LinkText[3].Remove(0,ColorIdx+1) );
 			}
 			// float.Parse uses the current culture, so bend points saved with '.' may not parse
 			// under a ',' decimal locale.
@@ -557,8 +553,7 @@ namespace n_GUIcoder
         /// </summary>
         private static string GetModuleMember()
         {
-            n_ImagePanel.ImagePanel t = G.CGPanel;
-            n_MyObjectList.MyObjectList myModuleList = t.myModuleList;
+            n_MyObjectList.MyObjectList myModuleList = G.CGPanel.myModuleList;
             n_MyObject.MyObject[] List = myModuleList.ModuleList;
             string flow = "";
             for (int i = 0; i < List.Length; i++)
@@ -602,11 +597,7 @@ namespace n_GUIcoder
         }
         private static string AddValue(int i, string Data)
         {
-            string flow;
-            {
-                flow = "\t\t\tSYS_Debug.send_data( " + i + ", " + Data + " );\n";
-            }
-            return flow;
+            return "\t\t\tSYS_Debug.send_data( " + i + ", " + Data + " );\n";
         }
 
         /// <summary>
