@@ -31,7 +31,7 @@ namespace n_GUIcoder
             // Walks the instruction chain from m to its end and returns one Python-style script;
             // returns null if an unknown instruction type is met, discarding everything built so
             // far.
-            var RetString1Ins = null as string;
+            string RetString1Ins = null;
             // Tab is the current indent; block openers append one tab after writing their header,
             // and CondiEndIns removes one, so openers and ends must pair up.
             var Tab = "\t";
@@ -238,8 +238,8 @@ namespace n_GUIcoder
             // Both stay null when no control module for this chip is found, and ChipType also
             // stays null when the image name has no '-'; ImageName.StartsWith below then throws
             // unless simulation has set it to VM.
-            var ChipType = null as string;
-            var ImageName = null as string;
+            string ChipType = null;
+            string ImageName = null;
 
             //变量的定义
             n_AVRdude.AVRdude.BoardType = null;
@@ -355,7 +355,7 @@ namespace n_GUIcoder
         // 在左侧生成 预定义、  高级界面部分藐视用 #defind 加入其中, 以实现代码重用
         static String AddPreDefine()
         {
-            return "#include <system" + OS.PATH_S + "predefine.txt>\n"; ;
+            return "#include <system" + OS.PATH_S + "predefine.txt>\n";
         }
 
         //处理用户图形界面 所有事件
@@ -366,8 +366,8 @@ namespace n_GUIcoder
         /// <returns></returns>
         static String ConvertCode(int ChipIndex, MyObjectList myModuleList, ref String ClientChannelName)
         {
-            var DeclareCode = null as string;
-            var ControlLoadCode = null as string;
+            string DeclareCode = null;
+            string ControlLoadCode = null;
             //-----------------开始一个模块转换----------------
 
             CommonRefLoad = "";
@@ -438,7 +438,7 @@ namespace n_GUIcoder
             //	需要知道Channel的名字 (driver_segment_7.c)以及在哪条线上 (TCP or USB) 来动态生成
 
 
-            var myRetString = null as string;
+            string myRetString = null;
             // The client GUI is built after all modules so it sees the finished resource list; it
             // also fills myRetString and the channel name used below.
             string ClientGUICode = ConvertClientGUI(ChipIndex, myModuleList, ref myRetString, ref ClientChannelName);

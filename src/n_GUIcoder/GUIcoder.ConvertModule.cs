@@ -360,7 +360,9 @@ namespace n_GUIcoder
             }
 
             return ret;
-        } static string ConvertOneControl(MyObjectList ml, int Index, ref string VarInit)
+        }
+
+        static string ConvertOneControl(MyObjectList ml, int Index, ref string VarInit)
         {
             // For a screen control there is no port scan. Seconds are not converted, resource
             // clashes are only flashed, and interfaces use "->".
