@@ -31,7 +31,7 @@ namespace n_GUIcoder
             // Walks the instruction chain from m to its end and returns one Python-style script;
             // returns null if an unknown instruction type is met, discarding everything built so
             // far.
-            string RetString1Ins = null;
+            string code = null;
             // Tab is the current indent; block openers append one tab after writing their header,
             // and CondiEndIns removes one, so openers and ends must pair up.
             var Tab = "\t";
@@ -47,31 +47,31 @@ namespace n_GUIcoder
                 if ( m is UserFunctionIns)
                 {
                     var n = (UserFunctionIns)m;
-                    RetString1Ins += n.GetFuncDefinePython() + "\n";
+                    code += n.GetFuncDefinePython() + "\n";
                     // A function definition resets the indent to one level, so any nesting left
                     // open by earlier instructions does not carry into this body.
                     Tab = "\t";
                     //用户指令，挪到主函数起始
-                    RetString1Ins += AddInsSim(Tab, ChipIndex, m);
+                    code += AddInsSim(Tab, ChipIndex, m);
 
                     m = m.NextIns;
                 }
                 else if (m is EventIns)
                 {
                     var n = (EventIns)m;
-                    RetString1Ins += "# 当事件：" + n.EventEntry + " 成立则执行以下代码\n";
-                    RetString1Ins += "def ";
+                    code += "# 当事件：" + n.EventEntry + " 成立则执行以下代码\n";
+                    code += "def ";
                     // The event entry name is turned into pinyin so the generated def name is a
                     // plain identifier.
-                    RetString1Ins += GetPinYin(n.EventEntry);
+                    code += GetPinYin(n.EventEntry);
 
 
 
-                    RetString1Ins += "():\n";
+                    code += "():\n";
                     // An event body always starts at one tab, like a user function.
                     Tab = "\t";
 
-                    RetString1Ins += AddInsSim(Tab, ChipIndex, m);
+                    code += AddInsSim(Tab, ChipIndex, m);
 
                     m = m.NextIns;
                 }
@@ -83,9 +83,9 @@ namespace n_GUIcoder
 
                     // The simulation hook, when present, is written before the instruction's own
                     // line so the designer sees the step before it runs.
-                    RetString1Ins += AddInsSim(Tab, ChipIndex, m);
+                    code += AddInsSim(Tab, ChipIndex, m);
 
-                    RetString1Ins += Tab + myFunc.MyEXP.GetExpCode() + "\n";
+                    code += Tab + myFunc.MyEXP.GetExpCode() + "\n";
 
                     m = m.NextIns;
                 }
@@ -93,10 +93,10 @@ namespace n_GUIcoder
                 else if (m is WaitIns)
                 {
                     var n = (WaitIns)m;
-                    RetString1Ins += AddInsSim(Tab, ChipIndex, m);
+                    code += AddInsSim(Tab, ChipIndex, m);
 
                     //根据运行方法，直接在前添加一行
-                    RetString1Ins += Tab + "while not (" + n.MyEXP.GetExpCode() +"): pass\n";
+                    code += Tab + "while not (" + n.MyEXP.GetExpCode() +"): pass\n";
                     m = m.NextIns;
 
                 }
@@ -104,12 +104,12 @@ namespace n_GUIcoder
                 {
                     ForeverIns n = (ForeverIns)m;
 
-                    RetString1Ins += Tab + "while True:\n";
+                    code += Tab + "while True:\n";
                     // The indent grows after the header, so the hook and following instructions
                     // land inside the loop.
                     Tab += "\t";
 
-                    RetString1Ins += AddInsSim(Tab, ChipIndex, m);
+                    code += AddInsSim(Tab, ChipIndex, m);
 
                     m = m.NextIns;
                 }
@@ -119,12 +119,12 @@ namespace n_GUIcoder
 
 
                     // The loop counter is always named n, so nested LoopIns reuse the same name.
-                    RetString1Ins += Tab + "for n in range(" + n.MyEXP.GetExpCode() + "):\n";
+                    code += Tab + "for n in range(" + n.MyEXP.GetExpCode() + "):\n";
                     Tab += "\t";
 
 
 
-                    RetString1Ins += AddInsSim(Tab, ChipIndex, m);
+                    code += AddInsSim(Tab, ChipIndex, m);
 
                     m = m.NextIns;
                 }
@@ -133,11 +133,11 @@ namespace n_GUIcoder
                     var n = (WhileIns)m;
 
 
-                    RetString1Ins += Tab + "while " + n.MyEXP.GetExpCode() + ":\n";
+                    code += Tab + "while " + n.MyEXP.GetExpCode() + ":\n";
                     Tab += "\t";
 
 
-                    RetString1Ins += AddInsSim(Tab, ChipIndex, m);
+                    code += AddInsSim(Tab, ChipIndex, m);
 
                     m = m.NextIns;
                 }
@@ -146,27 +146,27 @@ namespace n_GUIcoder
                     var n = (IfElseIns)m;
 
                     //----- Tab 输出后 加大
-                    RetString1Ins += Tab + "if " + n.MyEXP.GetExpCode() + ":\n";
+                    code += Tab + "if " + n.MyEXP.GetExpCode() + ":\n";
                     // The header is written at the old indent and only then deepened; reversing
                     // these two steps would indent the if line itself.
                     Tab += "\t";
 
                     //1. 括号 -- if	(表达式) {;}
 
-                    RetString1Ins += AddInsSim(Tab, ChipIndex, m);
+                    code += AddInsSim(Tab, ChipIndex, m);
 
                     m = m.NextIns;
                 }
                 else if (m is CondiEndIns)
                 {
-                    RetString1Ins += AddInsSim(Tab, ChipIndex, m);
+                    code += AddInsSim(Tab, ChipIndex, m);
 
 
                     //Tab需要修改，然后在下次Tab时处理
                     if (Tab.Length > 0) Tab = Tab.Remove(0, 1);
                     else n_Debug.Warning.ErrorMessage = "用户您好, 刚刚捕获了一个小小的软件异常, 应该不会影响您的后续操作.";
                     // The blank line is written at the reduced indent, after the block is closed.
-                    RetString1Ins += Tab + "\n";
+                    code += Tab + "\n";
 
                     //	1. 括号结束不会带着 } 末尾
                     m = m.NextIns;
@@ -177,10 +177,10 @@ namespace n_GUIcoder
 
                     //----- Tab 输出，立刻减小，接着加大
                     Tab = Tab.Remove(0, 1);
-                    RetString1Ins += Tab + "else :\n";
+                    code += Tab + "else :\n";
                     Tab += "\t";
 
-                    RetString1Ins += AddInsSim(Tab, ChipIndex, m);
+                    code += AddInsSim(Tab, ChipIndex, m);
 
                     //	1. 括号结束不会带着 } 末尾
                     m = m.NextIns;
@@ -192,7 +192,7 @@ namespace n_GUIcoder
                 }
             }
 
-            return RetString1Ins;
+            return code;
         }
 
         //在编译代码前，根据情况生成设计器 所需的 代码
@@ -215,17 +215,17 @@ namespace n_GUIcoder
         /// <returns></returns>
         private static string LocalVarDefine()
         {
-            string RetString2 = "";
+            string code = "";
 
 
-            RetString2 += "int32 D1;\n";
-            RetString2 += "int32 D2;\n";
-            RetString2 += "int32 D3;\n";
+            code += "int32 D1;\n";
+            code += "int32 D2;\n";
+            code += "int32 D3;\n";
 
-            RetString2 += "bool B1;\n";
-            RetString2 += "bool B2;\n";
-            RetString2 += "bool B3;\n";
-            return RetString2;
+            code += "bool B1;\n";
+            code += "bool B2;\n";
+            code += "bool B3;\n";
+            return code;
         }
 
         /// <summary>
@@ -438,13 +438,13 @@ namespace n_GUIcoder
             //	需要知道Channel的名字 (driver_segment_7.c)以及在哪条线上 (TCP or USB) 来动态生成
 
 
-            string myRetString = null;
+            string ClientCode = null;
             // The client GUI is built after all modules so it sees the finished resource list; it
-            // also fills myRetString and the channel name used below.
-            string ClientGUICode = ConvertClientGUI(ChipIndex, myModuleList, ref myRetString, ref ClientChannelName);
+            // also fills ClientCode and the channel name used below.
+            string ClientGUICode = ConvertClientGUI(ChipIndex, myModuleList, ref ClientCode, ref ClientChannelName);
 
             //---------------添加OS代码-----------------------
-            DeclareCode += ConvertOSCode(ChipIndex, myModuleList, ControlLoadCode, ClientGUICode, myRetString);
+            DeclareCode += ConvertOSCode(ChipIndex, myModuleList, ControlLoadCode, ClientGUICode, ClientCode);
 
             return DeclareCode;
         }

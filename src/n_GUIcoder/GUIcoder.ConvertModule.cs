@@ -189,10 +189,10 @@ namespace n_GUIcoder
 
             for (int i = 0; i < a.LinkInterfaceList.Length; i++)
             {
-                string lc1 = a.LinkInterfaceList[i][0];
-                if (lc1 != "")
+                string Target = a.LinkInterfaceList[i][0];
+                if (Target != "")
                 {
-                    ret = ret + a.Name + "." + a.LinkInterfaceList[i][a.GetLC()] + " = " + lc1 + ";\n";
+                    ret = ret + a.Name + "." + a.LinkInterfaceList[i][a.GetLC()] + " = " + Target + ";\n";
                 }
                 else
                 {
@@ -438,10 +438,10 @@ namespace n_GUIcoder
 
             for (int i = 0; i < a.LinkInterfaceList.Length; i++)
             {
-                string lc1 = a.LinkInterfaceList[i][0];
-                if (lc1 != "")
+                string Target = a.LinkInterfaceList[i][0];
+                if (Target != "")
                 {
-                    ret = ret + a.Name + "." + a.LinkInterfaceList[i][a.GetLC()] + " -> " + lc1 + ";\n";
+                    ret = ret + a.Name + "." + a.LinkInterfaceList[i][a.GetLC()] + " -> " + Target + ";\n";
                 }
                 else
                 {

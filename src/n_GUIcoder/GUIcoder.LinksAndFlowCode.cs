@@ -313,8 +313,8 @@ namespace n_GUIcoder
         /// </summary>
         private static string AutoDefineCode( int ChipIndex, n_MyObjectList.MyObjectList myModuleList  )
         {
-            string name = null;
-            int FuncLength = 0;
+            string code = null;
+            int BufferLength = 0;
             for (int i = 0; i < myModuleList.ModuleList.Length; i++)
             {
                 if (myModuleList.ModuleList[i] == null)
@@ -325,22 +325,22 @@ namespace n_GUIcoder
                     if (g.ChipIndex != ChipIndex) continue;
                     // StoreType, when set, prefixes the type, for example "code int32 x;".
                     if (g.StoreType != "")
-                        name += g.StoreType + " ";
+                        code += g.StoreType + " ";
                     if (!g.isConst)
                     {
-                        name += g.VarType + " " + g.Name + ";\n";
+                        code += g.VarType + " " + g.Name + ";\n";
                     }
                     else if (g.VarType == "int32")
                     {
-                        name += "const " + g.VarType + " " + g.Name + " = " + g.Value + ";\n";
+                        code += "const " + g.VarType + " " + g.Name + " = " + g.Value + ";\n";
                     }
                     else if (g.VarType == "Astring")
                     {
-                        name += "[#.code int8*?] " + g.Name + " = " + g.Value + ";\n";
+                        code += "[#.code int8*?] " + g.Name + " = " + g.Value + ";\n";
                     }
                     else if (g.VarType == "Rstring")
                     {
-                        name += "[#.code uint8*?] " + g.Name + " = " + g.Value + ";\n";
+                        code += "[#.code uint8*?] " + g.Name + " = " + g.Value + ";\n";
                     }
                     else if (g.VarType == "bitmap" || g.VarType == "font")
                     {
@@ -350,18 +350,18 @@ namespace n_GUIcoder
                             // Drops a 13-character prefix tag from stored image data before
                             // emitting it as a byte array.
                             if (b.StartsWith("V1_RightDown")) b = b.Remove(0, 13);
-                            name += "[#.code uint8*?] " + g.Name + " =\n[\n" + b +"\n];\n";
+                            code += "[#.code uint8*?] " + g.Name + " =\n[\n" + b +"\n];\n";
                         }
                         else
                         {
-                            name += "->struct GUI.icon " + g.Name + ";\n";
+                            code += "->struct GUI.icon " + g.Name + ";\n";
                             // Each blank icon needs 2 header bytes plus W*(H/8) bytes. A 16x16
                             // icon adds 2 + 16*2 = 34. H/8 is integer division, so H of 12 counts
                             // as 1 row of bytes.
                             int W = g.BitmapWidth, H = g.BitmapHeight;
 
                             InitCode += "\t" + g.Name + " -> GUI.OS_CreateIcon( " + W + ", " + H + " );\n";
-                            FuncLength += 2 + W * (H / 8);
+                            BufferLength += 2 + W * (H / 8);
                         }
                     }
                     else if (g.VarType == "music")
@@ -378,7 +378,7 @@ namespace n_GUIcoder
                         // written low byte then high byte. PCount 300 gives "44,1".
                         int PCount = 6;
                         for (int j = 0; j < t1[1].Length; j++) if (t1[1][j] == ',') PCount ++;
-                        name += "[#.code uint8*?] " + g.Name + " =\n[\n"
+                        code += "[#.code uint8*?] " + g.Name + " =\n[\n"
                             + "2,0,6,0," + PCount % 256 + "," + PCount / 256 + ",\n"
                             + t1[1] + "\n" + t1[2] + "\n];\n";
                     }
@@ -387,13 +387,13 @@ namespace n_GUIcoder
                 }
             }
             // The buffer length constant is emitted only when at least one blank icon exists.
-            if (FuncLength != 0)
+            if (BufferLength != 0)
             {
-                name += ("GUI.OS_BufferLength = GUI_OS_BufferLength;\n");
-                name += "const int16 GUI_OS_BufferLength = " + FuncLength + ";\n";
+                code += ("GUI.OS_BufferLength = GUI_OS_BufferLength;\n");
+                code += "const int16 GUI_OS_BufferLength = " + BufferLength + ";\n";
             }
-            name += LocalVarDefine() + "\n";
-            return name;
+            code += LocalVarDefine() + "\n";
+            return code;
         }
         /// <summary>
         /// 得出输出代码
