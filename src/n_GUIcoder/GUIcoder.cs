@@ -601,7 +601,7 @@ namespace n_GUIcoder
                Text += "//[操作系统] " + GPanel.OSPath + ",\n";
            }
 
-           Text += "//[版本号] 2.8.0608,\n";
+           Text += "//[版本号] " + G.Version + ",\n";
            Text += "//[工作台结束],\n";
 
 
