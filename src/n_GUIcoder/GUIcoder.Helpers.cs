@@ -51,13 +51,13 @@ namespace n_GUIcoder
                     if(m!=null)
                     if (m.isControlModule == true)
                     { 
-                    string module = m.ImageName;
+                    string imageName = m.ImageName;
                     // Image names without a '-' add nothing, but they still count toward the limit
                     // and still add an '_'.
-                    if (module.IndexOf("-") != -1)
+                    if (imageName.IndexOf("-") != -1)
                     {
-                        string[] sz = module.Split(new char[] { '-' });
-                        name += sz[0];
+                        string[] parts = imageName.Split(new char[] { '-' });
+                        name += parts[0];
                     }
                   
                 }

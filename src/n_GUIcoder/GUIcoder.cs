@@ -533,7 +533,7 @@ namespace n_GUIcoder
            Text += GUIcoder.AddPreDefine();
 
 
-           string PORT_Define = null;
+           string ClientChannelName = null;
 
            for (int i = 0; i < GUIcoder.ControlNumber; i++)
            {
@@ -543,12 +543,12 @@ namespace n_GUIcoder
                GUIcoder.InitCode = "void OS_VarInit()\n{\n";
                Text += GUIcoder.AddBoxCode(i, GPanel.myModuleList);
 
-               Text += GUIcoder.ConvertCode(i, GPanel.myModuleList,ref PORT_Define);
+               Text += GUIcoder.ConvertCode(i, GPanel.myModuleList,ref ClientChannelName);
 
                if (n_GUIset.GUIset.UseOS)
                {
                     
-                   Text += GUIcoder.AutoFlowCode(i, GPanel.myModuleList, PORT_Define);
+                   Text += GUIcoder.AutoFlowCode(i, GPanel.myModuleList, ClientChannelName);
                }
 
                Text += GUIcoder.AutoDefineCode(i, GPanel.myModuleList);
