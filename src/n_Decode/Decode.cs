@@ -95,12 +95,12 @@ namespace n_Decode
 					// These byte values are compared against CODE0. They must equal the opcode
 					// bytes of the instructions whose CODE1 is a target line index. Any such
 					// opcode left out of this list would keep the raw line index as its operand.
-					case 0x03:
-					case 0x04:
-					case 0x30:
-					case 0x31:
-					case 0x32:
-					case 0x98:
+					case (byte)n_OS.COM.OP.GOTO:
+					case (byte)n_OS.COM.OP.FUNC:
+					case (byte)n_OS.COM.OP.IF_GOTO_EZ:
+					case (byte)n_OS.COM.OP.IF_GOTO_NZ:
+					case (byte)n_OS.COM.OP.DJNZ:
+					case (byte)n_OS.COM.OP.PC_ADDR:
 						{
 							// CODE1 is the index of the target line, and the patch writes that
 							// line's starting byte address. A target that is a blank line resolves
