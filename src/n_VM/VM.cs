@@ -138,7 +138,7 @@ namespace n_VM
 		{
 			PC = 0;
 			// The stack starts at the last byte of BASE and grows toward lower addresses.
-			SP = 5000 - 1;
+			SP = BASE_LENGTH - 1;
 			DP = 0 ;
 			TDP = 0 ;
 			TTDP = 0 ;
@@ -776,7 +776,7 @@ namespace n_VM
 			I_TTDP = TTDP;
 			I_A = A ;
 			I_B = B ;
-			DP = 5000 - 1000 ;
+			DP = BASE_LENGTH - 1000 ;
 		}
 
 		static void 恢复现场()
