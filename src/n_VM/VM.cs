@@ -198,11 +198,11 @@ namespace n_VM
 				case VIC.压栈:        压栈();             break;
 
 				case VIC.SETA:        SETA();             break;
-				case VIC.SETA_System_Stack_UINT8:    SETA();             break;
-				case VIC.SETA_System_Stack_UINT16:   SETA();             break;
-				case VIC.SETA_System_Stack_UINT24:   SETA();             break;
-				case VIC.SETA_System_Stack_UINT32:   SETA();             break;
-				case VIC.SETA_System_Interface_UINT8:   SETA();          break;
+				case VIC.SETA_uint16:    SETA();             break;
+				case VIC.SETA_uint32:   SETA();             break;
+				case VIC.SETA_sint8:   SETA();             break;
+				case VIC.SETA_sint16:   SETA();             break;
+				case VIC.SETA_sint32:   SETA();          break;
 				case VIC.指令:        指令地址();         break;
 				case VIC.地址:        读取地址_local_uint32(); break;
 				case VIC.肯定跳转: 肯定跳转_bool();    isPCPlusPlus = false; break;
@@ -406,22 +406,22 @@ namespace n_VM
 				case VIC.余_sint32_sint32_sint32:     余_sint32_sint32_sint32();  break;
 
 				case VIC.大于_bool_x_x:      
-				case VIC.大于_bool_x_x_System_Stack_UINT8:       
+				case VIC.大于_bool_sintx_sintx:       
 				                 大于_bool_x_x();         break;
 				case VIC.小于_bool_x_x:      
-				case VIC.小于_bool_x_x_System_Stack_UINT8:       
+				case VIC.小于_bool_sintx_sintx:       
 				                 小于_bool_x_x();          break;
 				case VIC.大于等于_bool_x_x:  
-				case VIC.大于等于_bool_x_x_System_Stack_UINT8:   
+				case VIC.大于等于_bool_sintx_sintx:   
 				                 大于等于_bool_x_x();     break;
 				case VIC.小于等于_bool_x_x:  
-				case VIC.小于等于_bool_x_x_System_Stack_UINT8:   
+				case VIC.小于等于_bool_sintx_sintx:   
 				                 小于等于_bool_x_x();     break;
 				case VIC.等于_bool_x_x:      
-				case VIC.等于_bool_x_x_System_Stack_UINT8:       
+				case VIC.等于_bool_sintx_sintx:       
 				                 等于_bool_x_x();         break;
 				case VIC.不等于_bool_x_x:    
-				case VIC.不等于_bool_x_x_System_Stack_UINT8:     
+				case VIC.不等于_bool_sintx_sintx:     
 				                 不等于_bool_x_x();       break;
 
 				case VIC.取反_bit_bit:            取反_bit_bit();                break;
