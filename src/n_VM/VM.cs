@@ -291,19 +291,19 @@ namespace n_VM
 
 				// These four read constants from code memory at address B. The next four read data
 				// memory at B.
-				case VIC.LoadX:              A = Mem.GetCode_uint8 ((UInt32)B);   break;
-				case VIC.LoadSX:             A = Mem.GetCode_uint16((UInt32)B);   break;
-				case VIC.LoadODS:            A = Mem.GetCode_uint24((UInt32)B);   break;
-				case VIC.LoadD:              A = Mem.GetCode_uint32((UInt32)B);   break;
-				case VIC.LoadU:              A = Mem.Get_uint8 ((UInt32)B);   break;
-				case VIC.LoadS:              A = Mem.Get_uint16((UInt32)B);   break;
-				case VIC.LoadODU:            A = Mem.Get_uint24((UInt32)B);   break;
-				case VIC.LoadSD:             A = Mem.Get_uint32((UInt32)B);   break;
+				case VIC.LoadCode8:              A = Mem.GetCode_uint8 ((UInt32)B);   break;
+				case VIC.LoadCode16:             A = Mem.GetCode_uint16((UInt32)B);   break;
+				case VIC.LoadCode24:            A = Mem.GetCode_uint24((UInt32)B);   break;
+				case VIC.LoadCode32:              A = Mem.GetCode_uint32((UInt32)B);   break;
+				case VIC.LoadBase8:              A = Mem.Get_uint8 ((UInt32)B);   break;
+				case VIC.LoadBase16:              A = Mem.Get_uint16((UInt32)B);   break;
+				case VIC.LoadBase24:            A = Mem.Get_uint24((UInt32)B);   break;
+				case VIC.LoadBase32:             A = Mem.Get_uint32((UInt32)B);   break;
 
-				case VIC.StoreU:              Mem.Set_uint8 ((UInt32)B, A);   break;
-				case VIC.StoreS:              Mem.Set_uint16((UInt32)B, A);   break;
-				case VIC.StoreODU:            Mem.Set_uint24((UInt32)B, A);   break;
-				case VIC.StoreSD:             Mem.Set_uint32((UInt32)B, A);   break;
+				case VIC.StoreBase8:              Mem.Set_uint8 ((UInt32)B, A);   break;
+				case VIC.StoreBase16:              Mem.Set_uint16((UInt32)B, A);   break;
+				case VIC.StoreBase24:            Mem.Set_uint24((UInt32)B, A);   break;
+				case VIC.StoreBase32:             Mem.Set_uint32((UInt32)B, A);   break;
 
 				// Stores A at TDP and moves TDP past the value, so arguments are laid out one
 				// after another in the callee frame.
