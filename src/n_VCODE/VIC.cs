@@ -15,7 +15,7 @@ namespace n_VCODE
 	{
 		public const byte 接口调用 = (byte)n_OS.COM.OP.CALL;
 		public const byte 设置堆栈 = (byte)n_OS.COM.OP.SETSTACK;
-		public const byte 压入参数 = (byte)n_OS.COM.OP.MOVE_PARAM;
+		public const byte 转移形参 = (byte)n_OS.COM.OP.MOVE_PARAM;
 		public const byte 跳转 = (byte)n_OS.COM.OP.GOTO;
 		public const byte 函数调用 = (byte)n_OS.COM.OP.FUNC;
 		public const byte 返回 = (byte)n_OS.COM.OP.RET;
@@ -35,8 +35,8 @@ namespace n_VCODE
 		public const byte SETA_sint8 = (byte)n_OS.COM.OP.PUSHCST_SINT8;
 		public const byte SETA_sint16 = (byte)n_OS.COM.OP.PUSHCST_SINT16;
 		public const byte SETA_sint32 = (byte)n_OS.COM.OP.PUSHCST_SINT32;
-		public const byte 指令 = (byte)n_OS.COM.OP.PC_ADDR;
-		public const byte 地址 = (byte)n_OS.COM.OP.LOCAL_ADDR;
+		public const byte 指令地址 = (byte)n_OS.COM.OP.PC_ADDR;
+		public const byte 读取地址_local_uint32 = (byte)n_OS.COM.OP.LOCAL_ADDR;
 		public const byte 肯定跳转 = (byte)n_OS.COM.OP.IF_GOTO_EZ;
 		public const byte 否定跳转 = (byte)n_OS.COM.OP.IF_GOTO_NZ;
 		public const byte 跳转递减 = (byte)n_OS.COM.OP.DJNZ;

@@ -180,7 +180,7 @@ namespace n_VM
 			{
 				case VIC.接口调用:    接口调用();         break;
 				case VIC.设置堆栈:    设置堆栈();         break;
-				case VIC.压入参数:    转移形参();         break;
+				case VIC.转移形参:    转移形参();         break;
 				case VIC.跳转:        跳转();       isPCPlusPlus = false; break; 
 				case VIC.函数调用:    函数调用();   isPCPlusPlus = false; break;
 				case VIC.返回:        返回();       isPCPlusPlus = false; break;
@@ -203,8 +203,8 @@ namespace n_VM
 				case VIC.SETA_sint8:   SETA();             break;
 				case VIC.SETA_sint16:   SETA();             break;
 				case VIC.SETA_sint32:   SETA();          break;
-				case VIC.指令:        指令地址();         break;
-				case VIC.地址:        读取地址_local_uint32(); break;
+				case VIC.指令地址:        指令地址();         break;
+				case VIC.读取地址_local_uint32:        读取地址_local_uint32(); break;
 				case VIC.肯定跳转: 肯定跳转_bool();    isPCPlusPlus = false; break;
 				case VIC.否定跳转: 否定跳转_bool();    isPCPlusPlus = false; break;
 				case VIC.跳转递减: 跳转递减_x();    isPCPlusPlus = false; break;
