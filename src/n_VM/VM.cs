@@ -663,9 +663,9 @@ namespace n_VM
 		static void 转移形参()
 		{
 			//读取第几个参数到指定位置
-			uint Start = ReadVarAddrValue();
+			uint Count = ReadVarAddrValue();
 
-			for(uint i=0; i<Start ; i++)
+			for(uint i=0; i<Count ; i++)
 			{
 				BASE[DP + i] = AVMParam[VarInterruptIndex][i];
 			}
