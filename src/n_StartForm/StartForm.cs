@@ -194,7 +194,7 @@ namespace n_StartForm{
 			// right edge.
 			GPanel.g.DrawLine(BackPen3,LineXX,Y,LineXX+(int)(FullIndex*Per),Y);
 			// Grows by Per for each non-null message.
-			GPanel.g.DrawLine(ForePenC2,21,Y,21 + (int)CurrentIndex * Per,Y);
+			GPanel.g.DrawLine(ForePenC2,LineXX,Y,LineXX + CurrentIndex * Per,Y);
 			
 			// Paints immediately instead of waiting for the message loop.
 			this.Refresh();
