@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using System.Collections.Generic;
 namespace n_PyDeploy
 {
     public static class Deploy
