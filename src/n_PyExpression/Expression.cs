@@ -185,8 +185,7 @@ namespace n_PyExpression
             //尝试当作元件名获取
             if (n_PyUnitList.UnitList.GetIndex(varName) != -1)
             {
-                string var_name = varName;
-                return var_name;
+                return varName;
             }
             else
             {
@@ -249,8 +248,7 @@ namespace n_PyExpression
             if (n_PyConstString.ConstString.isValue(Complex))
             {
                 string WordValueType = null;
-                string Result = n_PyConstString.ConstString.GetValue(ref WordValueType, Complex, Index);
-                return Result;
+                return n_PyConstString.ConstString.GetValue(ref WordValueType, Complex, Index);
             }
             else
                 return Complex;
@@ -288,8 +286,7 @@ namespace n_PyExpression
                 string[] NodeStrings = n_PyParseNet.ParseNet.NodeSet[ParamListIndex];
                 for (int i = 1; i < NodeStrings.Length; i += 2)
                 {
-                    int Index2 = int.Parse(NodeStrings[i]);
-                    string exp = 表达式(Index2);
+                    string exp = 表达式(int.Parse(NodeStrings[i]));
                     if (exp == null)
                     {
                         return null;
@@ -312,11 +309,10 @@ namespace n_PyExpression
             Value = Value.Remove(0, 2);
             exp_out = Value + "(" + ParamSet + ")";
             //语句层的调用把返回值赋给占位变量
-            int explevel = 1;
             // A call met directly under an expression statement gives ExpLevel 3: one from the
             // statement, one from the expression and one from the call. Its result is then
             // assigned to "_".
-            if (CallLevel == (2 + explevel))
+            if (CallLevel == 3)
             {
                 return "_ = " + exp_out;
             }

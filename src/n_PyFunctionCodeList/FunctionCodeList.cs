@@ -46,15 +46,13 @@ namespace n_PyFunctionCodeList
     
         public static string GetCode(int FuncIndex)
         {
-            string Out = NodeSet[FuncIndex].ToString();
-            return Out.TrimEnd('\n');
+            return NodeSet[FuncIndex].ToString().TrimEnd('\n');
         }
 
         public static string ShowCode()
         {
-            int Count = NodeSet.Length;
             StringBuilder NoGood = new StringBuilder("");
-            for (int i = 0; i < Count; i++)
+            for (int i = 0; i < NodeSet.Length; i++)
             {
                 NoGood.Append(NodeSet[i]);
             }
