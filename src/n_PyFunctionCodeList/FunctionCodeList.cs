@@ -51,12 +51,12 @@ namespace n_PyFunctionCodeList
 
         public static string ShowCode()
         {
-            StringBuilder NoGood = new StringBuilder("");
+            StringBuilder AllCode = new StringBuilder("");
             for (int i = 0; i < NodeSet.Length; i++)
             {
-                NoGood.Append(NodeSet[i]);
+                AllCode.Append(NodeSet[i]);
             }
-            return NoGood.ToString();
+            return AllCode.ToString();
         }
     }
 }
