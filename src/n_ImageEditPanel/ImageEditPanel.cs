@@ -82,8 +82,7 @@ namespace n_ImageEditPanel
 			
 			// The cursor file is loaded from the Resource folder beside the executable, so the
 			// panel needs that file present.
-			Cursor cur = new Cursor(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resource", "myPointEdit.cur"));
-			this.Cursor = cur;
+			this.Cursor = new Cursor(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resource", "myPointEdit.cur"));
 			
 			
 			this.MouseMove += new MouseEventHandler(UserMouseMove);
