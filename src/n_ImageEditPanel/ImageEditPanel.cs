@@ -36,7 +36,7 @@ namespace n_ImageEditPanel
 		
 		private Point[] PointSet;
 		private int CIndex , Length;
-		private Color cc;
+		private Color SeedColor;
 		
 		private int Last_X , Last_Y;
 		
@@ -451,7 +451,7 @@ namespace n_ImageEditPanel
  				if(Flag == 1)
  				{//笔刷
  					// The seed colour is read before MaskPoint repaints that pixel.
- 					cc = BackBitmap.GetPixel(cx,cy);
+ 					SeedColor = BackBitmap.GetPixel(cx,cy);
  					TrimBack(cx , cy);
  				}
                 else if (Flag == 2)
@@ -594,11 +594,11 @@ namespace n_ImageEditPanel
 			Color c = BackBitmap.GetPixel(x,y);
 			// A transparent pixel never matches an opaque one. Otherwise each RGB channel must
 			// differ by at most RC_H, so RC_H 0 means exact colour.
-			if((c.A == 0 && cc.A!=0) || (c.A != 0 && cc.A==0))
+			if((c.A == 0 && SeedColor.A!=0) || (c.A != 0 && SeedColor.A==0))
 				return false;
-			int sR = Math.Abs(c.R - cc.R);
-			int sG = Math.Abs(c.G - cc.G);
-			int sB = Math.Abs(c.B - cc.B);
+			int sR = Math.Abs(c.R - SeedColor.R);
+			int sG = Math.Abs(c.G - SeedColor.G);
+			int sB = Math.Abs(c.B - SeedColor.B);
 		
 			if(sR<=RC_H && sG<=RC_H && sB<=RC_H) 
 			{
