@@ -233,7 +233,7 @@ namespace n_GNote
             // A freshly created note counts isNewTick down. At 3 it centres itself on the pointer
             // and behaves as pressed, so it follows the mouse until released. Drawing is skipped
             // while isNewTick is non-zero.
-            if (isNewTick == 3)
+            if (isNewTick == MaxNewTick)
             {
                 isNewTick -= 1;
 

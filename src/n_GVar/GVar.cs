@@ -332,7 +332,7 @@ namespace n_GVar
 		public override int MouseMove1(int mX, int mY)
 		{
             // for new tick
-            if (isNewTick == 3)
+            if (isNewTick == MaxNewTick)
             {
                 isNewTick--;
 

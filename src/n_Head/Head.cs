@@ -81,7 +81,7 @@ namespace n_Head
 		//新的变量或描述跟随鼠标, 点击后放下 (见 GVar 和 GNote 的 MouseMove1 中的 isNewTick)
 		void AddNew(MyObject o)
 		{
-			o.isNewTick = 3;
+			o.isNewTick = MyObject.MaxNewTick;
 			GPanel.myModuleList.Add(o);
 		}
 		string NewName(string s)

@@ -1,6 +1,7 @@
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
+using n_MyObject;
 using n_MyIns;
 using n_CondiEndIns;
 using n_ElseIns;
@@ -351,9 +352,9 @@ namespace n_InsPanel
             if (mi is ElseIns) mi = mi.PreIns;
             if (mi is FuncIns)
             {
-                // isNewTick is set to 3 on every new copy. Its meaning is defined elsewhere.
+                // isNewTick is set to MaxNewTick on every new copy. Its meaning is defined elsewhere.
                 FuncIns pi = NewFuncIns(n_GUICommon.GUICommon.SearchName(G.CGPanel),((FuncIns)mi).Mes,0,0);
-                pi.isNewTick = 3;
+                pi.isNewTick = MyObject.MaxNewTick;
                 if (FirstAddFuncIns) {
                     FirstAddFuncIns = false;
                     string mess = "由于<模块功能指令>很常用, 所以专门增加了一个快捷操作, 通过鼠标双击空白区域也可以添加一个此指令. ";
@@ -366,18 +367,18 @@ namespace n_InsPanel
             else if (mi is WaitIns)
             {
                 WaitIns pi = NewWaitIns(n_GUICommon.GUICommon.SearchName(G.CGPanel), 0, 0);
-                pi.isNewTick = 3;
+                pi.isNewTick = MyObject.MaxNewTick;
                 G.CGPanel.myModuleList.Add(pi);
 
             }
             else if (mi is IfElseIns)
             {
                 IfElseIns pi = NewIfElseIns(n_GUICommon.GUICommon.SearchName(G.CGPanel), 0, 0);
-                pi.isNewTick = 3;
+                pi.isNewTick = MyObject.MaxNewTick;
                 G.CGPanel.myModuleList.Add(pi);
                 // The end block gets its own name, distinct from the head's.
                 pi.InsEnd.Name = n_GUICommon.GUICommon.SearchName(G.CGPanel);
-                pi.InsEnd.isNewTick = 3;
+                pi.InsEnd.isNewTick = MyObject.MaxNewTick;
                 if (FirstAddIfcIns) {
                     FirstAddIfcIns = false;
                     string mess = "<如果>判断语句默认不带有<否则>分支, 如需要<否则>分支, 请把鼠标放置在<如果>语句的结束块, 会出现<加否则>, 点击即可.";
@@ -389,10 +390,10 @@ namespace n_InsPanel
             else if(mi is ForeverIns)
             {
                 ForeverIns pi = NewForeverIns(n_GUICommon.GUICommon.SearchName(G.CGPanel), 0, 0);
-                pi.isNewTick = 3;
+                pi.isNewTick = MyObject.MaxNewTick;
                 G.CGPanel.myModuleList.Add(pi);
                 pi.InsEnd.Name = n_GUICommon.GUICommon.SearchName(G.CGPanel);
-                pi.InsEnd.isNewTick = 3;
+                pi.InsEnd.isNewTick = MyObject.MaxNewTick;
                 // This warning shows on every ForeverIns copy, not only the first, at level 3.
                 string mess = "<反复执行语句>是高手专用, 小白谨慎使用. 因为它会阻塞当前事件永不退出, 导致当前事件不再响应下一次的触发(除非使用退出循环指令). 强烈建议修改您的程序, 去掉这个语句. 可以用 <控制器.反复执行> 代替反复执行语句, 或者用定时器定时执行";
                 G.CGPanel.AddMesPanel(mess, 3, pi);
@@ -401,19 +402,19 @@ namespace n_InsPanel
             else if (mi is LoopIns)
             {
                 LoopIns pi = NewLoopIns(n_GUICommon.GUICommon.SearchName(G.CGPanel), 0, 0);
-                pi.isNewTick = 3;
+                pi.isNewTick = MyObject.MaxNewTick;
                 G.CGPanel.myModuleList.Add(pi);
                 pi.InsEnd.Name = n_GUICommon.GUICommon.SearchName(G.CGPanel);
-                pi.InsEnd.isNewTick = 3;
+                pi.InsEnd.isNewTick = MyObject.MaxNewTick;
                 G.CGPanel.myModuleList.Add(pi.InsEnd);
             }
             else if (mi is WhileIns)
             {
                 WhileIns pi = NewWhileIns(n_GUICommon.GUICommon.SearchName(G.CGPanel), 0, 0);
-                pi.isNewTick = 3;
+                pi.isNewTick = MyObject.MaxNewTick;
                 G.CGPanel.myModuleList.Add(pi);
                 pi.InsEnd.Name = n_GUICommon.GUICommon.SearchName(G.CGPanel);
-                pi.InsEnd.isNewTick = 3;
+                pi.InsEnd.isNewTick = MyObject.MaxNewTick;
                 if (FirstAddWhileIns) {
                     FirstAddWhileIns = false;
                     string mess = "<条件循环>语句, 当条件成立时, 反复循环, 条件不成立则退出循环.";
@@ -424,10 +425,10 @@ namespace n_InsPanel
             else if (mi is UserFunctionIns)
             {
                 UserFunctionIns pi = NewUserFunctionIns(n_GUICommon.GUICommon.SearchName(G.CGPanel), 0,0);
-                pi.isNewTick = 3;
+                pi.isNewTick = MyObject.MaxNewTick;
                 G.CGPanel.myModuleList.Add(pi);
                 pi.InsEnd.Name = n_GUICommon.GUICommon.SearchName(G.CGPanel);
-                pi.InsEnd.isNewTick = 3;
+                pi.InsEnd.isNewTick = MyObject.MaxNewTick;
                 G.CGPanel.myModuleList.Add(pi.InsEnd);
             }
             else

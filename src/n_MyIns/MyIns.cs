@@ -517,7 +517,7 @@ namespace n_MyIns {
 
 
             //新建模块时
-            if (isNewTick == 3) {
+            if (isNewTick == MaxNewTick) {
                 isNewTick--;
 
                 // Else and end blocks are created together with their header, so they are not
