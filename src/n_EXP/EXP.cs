@@ -243,7 +243,7 @@ namespace n_EXP
                             }
 
                             if (Warning != null)
-                                G.CGPanel.AddMesPanel(Warning, 3, owner);
+                                G.CGPanel.AddMesPanel(Warning, PAFeedBack.COMMON_MSG, owner);
                         }
 
                         if (Value != null)

@@ -2,6 +2,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 
 using n_MyObject;
+using n_ImagePanel;
 using n_MyIns;
 using n_CondiEndIns;
 using n_ElseIns;
@@ -358,7 +359,7 @@ namespace n_InsPanel
                 if (FirstAddFuncIns) {
                     FirstAddFuncIns = false;
                     string mess = "由于<模块功能指令>很常用, 所以专门增加了一个快捷操作, 通过鼠标双击空白区域也可以添加一个此指令. ";
-                    G.CGPanel.AddMesPanel(mess, 1, pi);
+                    G.CGPanel.AddMesPanel(mess, PAFeedBack.SELECT_MSG, pi);
                 }
                 // Head and end blocks are added in that order, each with its own generated name.
                 G.CGPanel.myModuleList.Add(pi);
@@ -382,7 +383,7 @@ namespace n_InsPanel
                 if (FirstAddIfcIns) {
                     FirstAddIfcIns = false;
                     string mess = "<如果>判断语句默认不带有<否则>分支, 如需要<否则>分支, 请把鼠标放置在<如果>语句的结束块, 会出现<加否则>, 点击即可.";
-                    G.CGPanel.AddMesPanel(mess, 1, pi);
+                    G.CGPanel.AddMesPanel(mess, PAFeedBack.SELECT_MSG, pi);
                 }
                 G.CGPanel.myModuleList.Add(pi.InsEnd);
 
@@ -394,9 +395,9 @@ namespace n_InsPanel
                 G.CGPanel.myModuleList.Add(pi);
                 pi.InsEnd.Name = n_GUICommon.GUICommon.SearchName(G.CGPanel);
                 pi.InsEnd.isNewTick = MyObject.MaxNewTick;
-                // This warning shows on every ForeverIns copy, not only the first, at level 3.
+                // This warning shows on every ForeverIns copy, not only the first, as a COMMON_MSG.
                 string mess = "<反复执行语句>是高手专用, 小白谨慎使用. 因为它会阻塞当前事件永不退出, 导致当前事件不再响应下一次的触发(除非使用退出循环指令). 强烈建议修改您的程序, 去掉这个语句. 可以用 <控制器.反复执行> 代替反复执行语句, 或者用定时器定时执行";
-                G.CGPanel.AddMesPanel(mess, 3, pi);
+                G.CGPanel.AddMesPanel(mess, PAFeedBack.COMMON_MSG, pi);
                 G.CGPanel.myModuleList.Add(pi.InsEnd);
             }
             else if (mi is LoopIns)
@@ -418,7 +419,7 @@ namespace n_InsPanel
                 if (FirstAddWhileIns) {
                     FirstAddWhileIns = false;
                     string mess = "<条件循环>语句, 当条件成立时, 反复循环, 条件不成立则退出循环.";
-                    G.CGPanel.AddMesPanel(mess, 1, pi);
+                    G.CGPanel.AddMesPanel(mess, PAFeedBack.SELECT_MSG, pi);
                 }
                 G.CGPanel.myModuleList.Add(pi.InsEnd);
             }

@@ -352,7 +352,7 @@ namespace n_MyIns {
             // If the block was already pressed, for example during creation, ClickTime starts at
             // 4. That reaches MaxClickTimes right away, so the release is treated as a drop, not a
             // click.
-            if (isMousePress) ClickTime = 4;
+            if (isMousePress) ClickTime = MaxClickTimes;
             isMousePress = true;
             Last_mX = mX;
             Last_mY = mY;
