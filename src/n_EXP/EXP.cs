@@ -634,31 +634,31 @@ namespace n_EXP
         {
             Rectangle rect = new Rectangle(x + e.X, y - e.Y - e.Height, e.Width, e.Height);
             GraphicsPath gpl = Shape.CreateRoundedRectanglePath(rect);
-            Pen fpcolor = CModuleEagePen;
-            Brush fbcolor;
-            Brush fz, fw;
-            Pen fz0;
-            Brush fbcolorset = CModuleBrush;
+            Pen ModulePen = CModuleEagePen;
+            Brush ModuleTextBrush;
+            Brush TextBrush, FillBrush;
+            Pen FillPen;
+            Brush ModuleBrush = CModuleBrush;
             if (SystemData.isBlack)
             {
-                fz = Brushes.Black;
-                fbcolor = Brushes.Black;
+                TextBrush = Brushes.Black;
+                ModuleTextBrush = Brushes.Black;
             }
             else
             {
-                fz = Brushes.Black;
-                fbcolor = Brushes.White;
+                TextBrush = Brushes.Black;
+                ModuleTextBrush = Brushes.White;
             }
 
             if (e.Level % 2 == 0)
             {
-                fw = FillBrush0;
-                fz0 = FillPen0;
+                FillBrush = FillBrush0;
+                FillPen = FillPen0;
             }
             else
             {
-                fw = FillBrush1;
-                fz0 = FillPen1;
+                FillBrush = FillBrush1;
+                FillPen = FillPen1;
             }
 
             // Background colours alternate by level parity so that nested blocks stand apart.
@@ -669,31 +669,31 @@ namespace n_EXP
                 {
                     if (e.Level == 0 || e.Level % 2 != 0)
                     {
-                        fz0 = VoidOperPen;
-                        fw = VoidOperBrush;
+                        FillPen = VoidOperPen;
+                        FillBrush = VoidOperBrush;
                     }
                     else
                     {
-                        fz0 = VoidOperPen1;
-                        fw = VoidOperBrush1;
+                        FillPen = VoidOperPen1;
+                        FillBrush = VoidOperBrush1;
                     }
                 }
             }
 
             if (e.GetExpType() == ENote.t_WORD || e.GetExpType() == ENote.t_VAR)
             {
-                fz0 = Pens.DarkGreen;
-                fw = WordBrush;
+                FillPen = Pens.DarkGreen;
+                FillBrush = WordBrush;
             }
             else if(e.GetExpType() == ENote.t_USER)
             {
-                fz0 = Pens.Teal;
+                FillPen = Pens.Teal;
                 if (SystemData.isBlack)
-                    fw = Brushes.DarkSeaGreen;
+                    FillBrush = Brushes.DarkSeaGreen;
                 else
                 {
-                    fw = Brushes.MediumPurple;
-                    fz0 = Pens.Purple;
+                    FillBrush = Brushes.MediumPurple;
+                    FillPen = Pens.Purple;
                 }
             }
             else if ((e.isNull() || strEXP == "?void @MFUNC 模块类 功能指令") && !e.isMouseOn)
@@ -702,31 +702,31 @@ namespace n_EXP
                 {
                     if (ImagePanel.Flash )
                     {
-                        fz = Brushes.Black;
-                        fz0 = Pens.Red;
-                        fw = Brushes.Yellow;
-                        fbcolorset = Brushes.Yellow;
-                        fpcolor = Pens.Red;
-                        fbcolor = Brushes.Black;
+                        TextBrush = Brushes.Black;
+                        FillPen = Pens.Red;
+                        FillBrush = Brushes.Yellow;
+                        ModuleBrush = Brushes.Yellow;
+                        ModulePen = Pens.Red;
+                        ModuleTextBrush = Brushes.Black;
                     }
                     else
                     {
-                        fz = Brushes.White;
+                        TextBrush = Brushes.White;
                         if (SystemData.isBlack)
-                            fz0 = Pens.White;
+                            FillPen = Pens.White;
                         else
-                            fz0 = Pens.Black;
-                        fw = Brushes.Blue;
-                        fbcolorset = Brushes.Blue;
-                        fpcolor = Pens.White;
-                        fbcolor = Brushes.White;
+                            FillPen = Pens.Black;
+                        FillBrush = Brushes.Blue;
+                        ModuleBrush = Brushes.Blue;
+                        ModulePen = Pens.White;
+                        ModuleTextBrush = Brushes.White;
                     }
                 }
                 else
                 {
-                    fz = Brushes.Black;
-                    fz0 = Pens.Gray;
-                    fw = Brushes.WhiteSmoke;
+                    TextBrush = Brushes.Black;
+                    FillPen = Pens.Gray;
+                    FillBrush = Brushes.WhiteSmoke;
                 }
             }
 
@@ -734,50 +734,50 @@ namespace n_EXP
             {
                 if ( owner.myObjectList != null && e.isMouseOn)
                 {
-                    fw = Brushes.LimeGreen;
-                    fz0 = Pens.PaleGreen;
-                    fz = Brushes.White;
+                    FillBrush = Brushes.LimeGreen;
+                    FillPen = Pens.PaleGreen;
+                    TextBrush = Brushes.White;
                 }
                 else
                 {
-                    fw = Brushes.DarkKhaki;
-                    fz0 = Pens.Olive;
-                    fz = Brushes.Black;
+                    FillBrush = Brushes.DarkKhaki;
+                    FillPen = Pens.Olive;
+                    TextBrush = Brushes.Black;
                 }
             }
             else
             {
                 if( owner.myObjectList != null && visMouseOn )
                 {
-                    fz = Brushes.Black;
+                    TextBrush = Brushes.Black;
                     if (!SystemData.isBlack)
-                        fbcolor = Brushes.Black;
-                    fw = Brushes.White;
-                    fz0 = Pens.Gray;
-                    fbcolorset = Brushes.White;
-                    fpcolor = Pens.Silver;
+                        ModuleTextBrush = Brushes.Black;
+                    FillBrush = Brushes.White;
+                    FillPen = Pens.Gray;
+                    ModuleBrush = Brushes.White;
+                    ModulePen = Pens.Silver;
                 }
                 if( owner.myObjectList != null && e.isMouseOn )
                 {
-                    fz = Brushes.White;
-                    fbcolor = Brushes.White;
-                    fbcolorset = Brushes.MediumSeaGreen;
-                    fpcolor = Pens.MediumSeaGreen;
-                    fw = Brushes.LimeGreen;
-                    fz0 = Pens.PaleGreen;
+                    TextBrush = Brushes.White;
+                    ModuleTextBrush = Brushes.White;
+                    ModuleBrush = Brushes.MediumSeaGreen;
+                    ModulePen = Pens.MediumSeaGreen;
+                    FillBrush = Brushes.LimeGreen;
+                    FillPen = Pens.PaleGreen;
                 }
             }
 
             if (owner.myObjectList == null && owner.Name == "(无效)")
             {
-                fw = Brushes.Silver;
-                fz0 = Pens.Gray;
-                fz = Brushes.DimGray;
+                FillBrush = Brushes.Silver;
+                FillPen = Pens.Gray;
+                TextBrush = Brushes.DimGray;
             }
 
             int yPadding = 0;
-            g.FillPath(fw, gpl);
-            g.DrawPath(fz0, gpl);
+            g.FillPath(FillBrush, gpl);
+            g.DrawPath(FillPen, gpl);
             gpl.Dispose();
 
             if (strEXP == "?void @MFUNC 模块类 功能指令")
@@ -798,7 +798,7 @@ namespace n_EXP
                 else if (ws == "?float")
                     ws = "浮点数";
 
-                g.DrawString(ws, GUIset.ExpFont, fz, x + e.X, y - e.Y - e.Height + 2 + yPadding);
+                g.DrawString(ws, GUIset.ExpFont, TextBrush, x + e.X, y - e.Y - e.Height + 2 + yPadding);
                 ExistNullIns = true;
             }
             // 绘制多个单词
@@ -823,42 +823,42 @@ namespace n_EXP
                     // 单词块
                     else
                     {
-                        int ww = 0;
+                        int WordWidth = 0;
                         if (i == 2 && (e.GetExpType() == ENote.t_MFUNC || e.GetExpType() == ENote.t_MVAR))    // 函数名或变量名
                         {
                             // The badge width here is measured without the extra pixel, but the
                             // advance includes it, matching Scan.
-                            int www = (int)GUIset.mg.MeasureString(w, GUIset.ExpFont).Width;
-                            ww = 1 + www;
+                            int TextWidth = (int)GUIset.mg.MeasureString(w, GUIset.ExpFont).Width;
+                            WordWidth = 1 + TextWidth;
 
                             Rectangle rPadding = new Rectangle(
                                 x + e.X + 2 - 1,
                                 y - e.Y - e.Height + 2 - 1,
-                                www,
+                                TextWidth,
                                 ExpHeight + 2);
                             GraphicsPath gpPadding = Shape.CreateRoundedRectanglePath(rPadding);
 
-                            g.FillPath(fbcolorset, gpPadding);
-                            g.DrawPath(fpcolor, gpPadding);
+                            g.FillPath(ModuleBrush, gpPadding);
+                            g.DrawPath(ModulePen, gpPadding);
                             gpPadding.Dispose();
                             g.DrawString(
                                 w,
                                 GUIset.ExpFont,
-                                fbcolor,
+                                ModuleTextBrush,
                                 x + e.X + xPadding + 1,
                                 y - e.Y - e.Height + 2 + yPadding);
                         }
                         else
                         {
-                            ww = (int)GUIset.mg.MeasureString(w, GUIset.ExpFont).Width;
+                            WordWidth = (int)GUIset.mg.MeasureString(w, GUIset.ExpFont).Width;
                             g.DrawString(
                                 w,
                                 GUIset.ExpFont,
-                                fz,
+                                TextBrush,
                                 x + e.X + xPadding,
                                 y - e.Y - e.Height + 2 + yPadding);
                         }
-                        xPadding += ww;
+                        xPadding += WordWidth;
                     }
                 }
             }
