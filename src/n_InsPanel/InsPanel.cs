@@ -443,20 +443,20 @@ namespace n_InsPanel
         /// </summary>
         UserFunctionIns NewUserFunctionIns(string Name, int x, int y)
         {
-            UserFunctionIns ifci1 = new UserFunctionIns();
-            ifci1.SetUserValue(Name, "?void 闪烁 ?int32 A 次", x, y, 0, true);
+            UserFunctionIns ufi = new UserFunctionIns();
+            ufi.SetUserValue(Name, "?void 闪烁 ?int32 A 次", x, y, 0, true);
 
             CondiEndIns cei = new CondiEndIns();
-            cei.SetUserValue(Name, x, y + ifci1.Height + 5, 0);
+            cei.SetUserValue(Name, x, y + ufi.Height + 5, 0);
             // This end block is marked as not linkable. The other end blocks keep the default.
             cei.CanLinked = false;
 
-            cei.InsStart = ifci1;
-            ifci1.InsEnd = cei;
+            cei.InsStart = ufi;
+            ufi.InsEnd = cei;
 
-            ifci1.NextIns = cei;
-            cei.PreIns = ifci1;
-            return ifci1;
+            ufi.NextIns = cei;
+            cei.PreIns = ufi;
+            return ufi;
         }
         FuncIns NewFuncIns(string Name, string Mes, int x, int y)
         {

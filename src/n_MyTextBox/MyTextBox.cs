@@ -83,16 +83,16 @@ public class MyTextBox : MyControl{
 	
 	public override void KeyPress(char c){
 		string s;
-		string insert;
+		string tail;
 		// The text is split into the part before the selection and the part after it. Example:
-		// "abcd", start 1, length 2 gives s="a", insert="d".
+		// "abcd", start 1, length 2 gives s="a", tail="d".
 		if(SelectStart==this.Text.Length){
 			s		=this.Text;
-			insert	="";
+			tail	="";
 		}
 		else{
 			s		=this.Text.Remove(SelectStart);
-			insert	=this.Text.Remove(0,SelectStart+SelectLength);
+			tail	=this.Text.Remove(0,SelectStart+SelectLength);
 		}
 
 		
@@ -120,7 +120,7 @@ public class MyTextBox : MyControl{
 		}
 		// Every key, even a filtered one that reaches here, reassigns Text and raises
 		// MyTextChanged, so a rename runs per keystroke.
-		this.Text		=s+insert;
+		this.Text		=s+tail;
 		// The caret always moves to the end after a key.
 		SelectStart		=this.Text.Length;
 		SelectLength	=0;
