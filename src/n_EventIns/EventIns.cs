@@ -103,14 +103,12 @@ namespace n_EventIns {
 
             if (isNewTick != 0) { return; }
 
-            int X0Offset;
             if (ShowFollow) {
                 // The side bar runs down to the end block, so it stretches and shrinks as the body
                 // changes.
                 g.FillRectangle(EventBackColor, StartX + SX, StartY + SY + LineOffset, LineOffset,
                     InsEnd.SY - SY);
             } else {
-                X0Offset = (Height * 2) / 3;
                 g.DrawString("点击上方事件框可展开",
                 GUIset.ExpFont, Brushes.DarkSlateGray, StartX + SX, StartY + SY + 6 + Height);
             }

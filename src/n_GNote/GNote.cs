@@ -100,9 +100,6 @@ namespace n_GNote
             }
 
             //-----------计算--------
-            SizeF size1;
-            size1 = g.MeasureString(Name, f);
-
             Rectangle Rect1 = new Rectangle((StartX + SX), (StartY + SY), (Width - 1), (Height - 1));
             System.Drawing.Drawing2D.GraphicsPath Path1 = Shape.CreateRoundedRectanglePath(Rect1);
             Rectangle Rect2;
