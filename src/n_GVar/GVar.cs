@@ -91,8 +91,7 @@ namespace n_GVar
             // The static variable entry is looked up by the "#." prefix plus the block name; the
             // returned address string must parse as an integer or int.Parse throws.
             int staticIndex = VarList.GetStaticIndex("#." + Name);
-            string tAddr = VarList.GetAddr(staticIndex);
-            Addr = int.Parse(tAddr);
+            Addr = int.Parse(VarList.GetAddr(staticIndex));
         }
 		
 		/// <summary>
