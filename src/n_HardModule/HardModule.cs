@@ -62,8 +62,8 @@ public class HardModule : MyFileObject
 
 	private bool PressPort=false;	//if press port
 	
-	public bool s_t_Angle=false;	//for rotate module
-	public float s_Angle;
+	public bool isFreeAngle=false;	//for rotate module
+	public float FreeAngle;
 
 	public static void Init()	//设置初始状态
 	{
@@ -87,20 +87,20 @@ public class HardModule : MyFileObject
 		SourceImage=null;
 		string SimString=null;
 		PackHid=false;
-		string Tmp1=null;
+		string BackFilePath=null;
 		UserName=null;
 		ImageList=null;
 		DriverFilePath=null;
 		Config=null;
 		SwapPort=false;
-		s_t_Angle=false;
+		isFreeAngle=false;
 		PackOwner=null;
 		DebugBackBrush = new SolidBrush(Color.FromArgb(80,50,130,50));	//green
 		DebugTextBrush = new SolidBrush(Color.FromArgb(150,80,190,80));	//green
 		InitDataList=null;
 		
 		GUIcoder.LoadModule(ModuleFilePath,ref PortData,ref ZWirePortData,ref PortCount,ref ZWirePortCount,
-			ref ImageName,ref Tmp1,ref SourceImage,ref UserName,ref ImageList,ref DriverFilePath,ref Config,ref SourceSize,ref InitDataList,
+			ref ImageName,ref BackFilePath,ref SourceImage,ref UserName,ref ImageList,ref DriverFilePath,ref Config,ref SourceSize,ref InitDataList,
 			ref SimString,ref isControlModule,ref isClientModule,ref isClientControlPad,ref isClientChannel,ref isVHRemoModule,ref isYuanJian,ref CanSwap,ref Version);
 
 		if(SourceSize != Size.Empty)
@@ -380,18 +380,18 @@ public class HardModule : MyFileObject
 		if(this.isNewTick != 0)  return;	//when new tick,only draw port,not module
 
 		//moduleName
-		Brush bdn,c1,c2;	//module draw color
+		Brush TextBrush,InfoBrush,LibNameBrush;	//module draw color
 		if(SystemData.isBlack)
 		{
-  			bdn = Brushes.White;
-  			c1 = Brushes.LightBlue;
-  			c2 = Brushes.White;
+  			TextBrush = Brushes.White;
+  			InfoBrush = Brushes.LightBlue;
+  			LibNameBrush = Brushes.White;
 		}
 		else
 		{
-  			bdn = Brushes.LightSlateGray;
-  			c1 = Brushes.CornflowerBlue;
-  			c2 = Brushes.Black;
+  			TextBrush = Brushes.LightSlateGray;
+  			InfoBrush = Brushes.CornflowerBlue;
+  			LibNameBrush = Brushes.Black;
 		}
 
 		//Draw ModuleName==========================================
@@ -418,24 +418,24 @@ public class HardModule : MyFileObject
 					g.DrawString("暂不支持仿真",GUIset.ModuleSimNameFont,Brushes.OrangeRed,StartX + SX,StartY + SY - 18);
 					if(ChipType!="")
 					{
-						g.DrawString(ChipType,GUIset.ModuleSimNameFont,c1,StartX + SX,StartY + SY - 36);
-						g.DrawString(Name,GUIset.ModuleNameFont,c2,StartX+SX + offsetx,StartY+SY-54);
+						g.DrawString(ChipType,GUIset.ModuleSimNameFont,InfoBrush,StartX + SX,StartY + SY - 36);
+						g.DrawString(Name,GUIset.ModuleNameFont,LibNameBrush,StartX+SX + offsetx,StartY+SY-54);
 					}
 					else
 					{
-						g.DrawString(Name,GUIset.ModuleNameFont,c2,StartX+SX + offsetx,StartY+SY-36);
+						g.DrawString(Name,GUIset.ModuleNameFont,LibNameBrush,StartX+SX + offsetx,StartY+SY-36);
 					}
 				}
 				else
 				{
 					if(ChipType!="")
 					{
-						g.DrawString(ChipType,GUIset.ModuleSimNameFont,c1,StartX + SX,StartY + SY - 18);
-						g.DrawString(Name,GUIset.ModuleNameFont,c2,StartX+SX + offsetx,StartY+SY-36);
+						g.DrawString(ChipType,GUIset.ModuleSimNameFont,InfoBrush,StartX + SX,StartY + SY - 18);
+						g.DrawString(Name,GUIset.ModuleNameFont,LibNameBrush,StartX+SX + offsetx,StartY+SY-36);
 					}
 					else
 					{
-						g.DrawString(Name,GUIset.ModuleNameFont,c2,StartX+SX + offsetx,StartY+SY-18);
+						g.DrawString(Name,GUIset.ModuleNameFont,LibNameBrush,StartX+SX + offsetx,StartY+SY-18);
 					}
 				}
 			}
@@ -446,15 +446,15 @@ public class HardModule : MyFileObject
 			{
 				if(ChipType != "")
 				{
-            		g.DrawString(ChipType,GUIset.ModuleSimNameFont,c1,StartX + SX,StartY + SY - 18);
-            		g.DrawString(Name,GUIset.ModuleNameFont,bdn,StartX+SX,StartY+SY-36);
+            		g.DrawString(ChipType,GUIset.ModuleSimNameFont,InfoBrush,StartX + SX,StartY + SY - 18);
+            		g.DrawString(Name,GUIset.ModuleNameFont,TextBrush,StartX+SX,StartY+SY-36);
 				}
 				else
 				{
 					//mark:wire mbb
 					if(ImageName != "mbb" && ImageName != "SYS_NULL")
 					{
-            			g.DrawString(Name,GUIset.ModuleNameFont,bdn,StartX+SX,StartY+SY-18);
+            			g.DrawString(Name,GUIset.ModuleNameFont,TextBrush,StartX+SX,StartY+SY-18);
 					}
 				}
 				//Draw Debug Coord
@@ -581,18 +581,18 @@ public class HardModule : MyFileObject
 		int cnt = VarList.Length;
 		for(int i=0;i<cnt;i++)
 		{
-		            var Str = VarList[i][GetLC()];
-		            var S11 = VarList[i][0];
-		            var S12 = VarList[i][1];
+		            var Caption = VarList[i][GetLC()];
+		            var Value = VarList[i][0];
+		            var Descriptor = VarList[i][1];
 
-		            var SS12 = S12.Split('_');
-		            if(SS12.Length >= 4)
+		            var DescriptorParts = Descriptor.Split('_');
+		            if(DescriptorParts.Length >= 4)
 		            {
-		            	g.DrawString(Str + ": " + S11 + " " + SS12[3] ,GUIset.ModuleNameFont,c1,StartX+SX+Width+10,offy);	//yellow
+		            	g.DrawString(Caption + ": " + Value + " " + DescriptorParts[3] ,GUIset.ModuleNameFont,InfoBrush,StartX+SX+Width+10,offy);	//yellow
 		            }
 		            else
 		            {
-		            	g.DrawString(Str + ": " + S11 ,GUIset.ModuleNameFont,c1,StartX+SX+Width+10,offy);	//yellow
+		            	g.DrawString(Caption + ": " + Value ,GUIset.ModuleNameFont,InfoBrush,StartX+SX+Width+10,offy);	//yellow
 		            }
 		            offy+=20;
 		}
@@ -600,15 +600,15 @@ public class HardModule : MyFileObject
 	    //表达式　新增API 变量内容查询　Begin
 		if(ExtendValue!="")
 		{
-	    	g.DrawString("变量数据存放在",GUIset.ExpFont,bdn,StartX+SX+Width+10,offy);
+	    	g.DrawString("变量数据存放在",GUIset.ExpFont,TextBrush,StartX+SX+Width+10,offy);
 	    	offy+=20;
-	    	g.DrawString(ExtendValue,GUIset.ExpFont,bdn,StartX+SX+Width+10,offy);
+	    	g.DrawString(ExtendValue,GUIset.ExpFont,TextBrush,StartX+SX+Width+10,offy);
 	    	offy+=20;
 		}
 
 		if(ExtendValue1!="")
 		{
-	    	g.DrawString("当前时间: "+ExtendValue1,GUIset.ExpFont,bdn,StartX+SX+Width+10,offy);
+	    	g.DrawString("当前时间: "+ExtendValue1,GUIset.ExpFont,TextBrush,StartX+SX+Width+10,offy);
 		}
 	}
 
@@ -1242,15 +1242,15 @@ public class HardModule : MyFileObject
 		int Mx = x;
 		int My = y;
 
-		// With free rotation (s_t_Angle), s_Angle is added in polar form. The final y is negated,
+		// With free rotation (isFreeAngle), FreeAngle is added in polar form. The final y is negated,
 		// so RA.GetXY is assumed to return y pointing up.
-		if(s_t_Angle)
+		if(isFreeAngle)
 		{
 			float OldAngle;
 			float R = RA.GetR(out OldAngle,Mx,My);	//1 convert
 	
 	
-			OldAngle+=s_Angle;
+			OldAngle+=FreeAngle;
 	
 			float tx=0;	//2 convert
 			float ty=0;
