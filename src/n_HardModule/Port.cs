@@ -626,7 +626,7 @@ namespace n_HardModule
             {
                 // Bus pins are drawn as a rectangle shaped by their kind and facing: first the
                 // full area, then the area shrunk by 4.
-                Size s0 = this.GetArea0();
+                Size s0 = this.GetInnerArea();
                 Size s = this.GetArea();
                 Brush b = null;
                 Brush b0 = null;
@@ -1012,12 +1012,12 @@ namespace n_HardModule
         /// </summary>
         public bool isMouseInPort(int mX, int mY)
         {
-            int ss = mX - this.Owner.MidX;
-            int tt = mY - this.Owner.MidY;
+            int dx = mX - this.Owner.MidX;
+            int dy = mY - this.Owner.MidY;
             if (!this.isBus)
             {
-                if ((ss >= this.X - PortR) && (ss <= this.X + PortR) &&
-                    (tt >= Y - PortR) && (tt <= Y + PortR))
+                if ((dx >= this.X - PortR) && (dx <= this.X + PortR) &&
+                    (dy >= Y - PortR) && (dy <= Y + PortR))
                 {
                     return true;
                 }
@@ -1028,11 +1028,11 @@ namespace n_HardModule
             }
             else
             {
-                if ((ss >= this.X - this.GetArea().Width / 2)
-                    && (ss <= this.X + this.GetArea().Width / 2)
+                if ((dx >= this.X - this.GetArea().Width / 2)
+                    && (dx <= this.X + this.GetArea().Width / 2)
                     &&
-                    (tt >= this.Y - this.GetArea().Height / 2)
-                    && (tt <= this.Y + this.GetArea().Height / 2))
+                    (dy >= this.Y - this.GetArea().Height / 2)
+                    && (dy <= this.Y + this.GetArea().Height / 2))
                 {
                     return true;
                 }
@@ -1224,10 +1224,10 @@ namespace n_HardModule
             return new Size((int)(s.Width * this.Owner.CScale), (int)(s.Height * this.Owner.CScale));
         }
         /// <summary>
-        /// The inner rectangle that GetArea0 gives is the GetArea size minus 4 on each axis, scaled
+        /// The inner rectangle that GetInnerArea gives is the GetArea size minus 4 on each axis, scaled
         /// the same way. Draw3 fills it after the full area, so it stays centred inside it.
         /// </summary>
-        private Size GetArea0()
+        private Size GetInnerArea()
         {
             Size s = Size.Empty;
             if (this.FuncName == ",POWER,")
