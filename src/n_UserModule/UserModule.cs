@@ -197,11 +197,11 @@ namespace n_UserModule
             Height = (int)((double)ModuleBackImage.Height * (double)Width / ModuleBackImage.Width);
         }
 
-        public void ChangeSize(float wioff)//这是按比例加减。
+        public void ChangeSize(float scale)//这是按比例加减。
         {
             // Scales by a factor: 0.5 on a 200x100 image gives 100x50. A factor that makes Width 0
             // gives Height 0.
-            Width = (int)(ModuleBackImage.Width * wioff);
+            Width = (int)(ModuleBackImage.Width * scale);
             Height = (int)((double)ModuleBackImage.Height * (double)Width / ModuleBackImage.Width);
         }
 

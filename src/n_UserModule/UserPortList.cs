@@ -18,7 +18,7 @@ namespace n_UserModule
         public delegate void D_PortSelChanged( );
         public static D_PortSelChanged PortSelChanged;
 
-        public static UserPort temp;
+        public static UserPort PressedPort;
         private static UserPort t_SelectedPort;
         /// <summary>
         /// Setter always fires PortSelChanged, even if the same port is set again.
@@ -182,7 +182,7 @@ namespace n_UserModule
         }
 
         /// <summary>
-        /// Only the first port hit takes the press and is recorded in the static temp.
+        /// Only the first port hit takes the press and is recorded in the static PressedPort.
         /// </summary>
         public bool UserMouseDown( MouseEventArgs e, int mX, int mY )
         {
@@ -197,7 +197,7 @@ namespace n_UserModule
                 if( PortList[ i ].UserMouseDown( e, mX, mY ) )
                 {
                     r = true;
-                    temp = PortList[ i ];
+                    PressedPort = PortList[ i ];
                     break;
                 }
             }
