@@ -219,11 +219,11 @@ namespace n_EnginePair
 
             int x0 = StartX + o.SX - 4;
             int y0 = StartY + o.SY - 4;
-            int x1 = o.Width - 1 + 8;
-            int y1 = o.Height - 1 + 8;
+            int w = o.Width - 1 + 8;
+            int h = o.Height - 1 + 8;
 
-            g.DrawRectangle(GUIset.组件高亮边框_Pen2, x0, y0, x1, y1);
-            g.DrawRectangle(GUIset.组件高亮边框_Pen1, x0, y0, x1, y1);
+            g.DrawRectangle(GUIset.组件高亮边框_Pen2, x0, y0, w, h);
+            g.DrawRectangle(GUIset.组件高亮边框_Pen1, x0, y0, w, h);
 
             int id;
 
@@ -243,13 +243,12 @@ namespace n_EnginePair
 
             if (m == null) return;
 
-            // Despite the name, X0 is the Y coordinate of the hovered module's bottom edge. The
-            // popup sits 20 below it and is centred on MidX.
-            int X0 = StartY + o.SY + o.Height;
+            // The popup sits 20 below the hovered module's bottom edge and is centred on MidX.
+            int ModuleBottom = StartY + o.SY + o.Height;
             int Width = 700;
 
             int X1 = StartX + o.MidX - Width / 2;
-            int Y1 = X0 + 20;
+            int Y1 = ModuleBottom + 20;
 
             const int Pading = 10;
             const int d1 = Pading + 10;
