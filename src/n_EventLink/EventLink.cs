@@ -116,7 +116,7 @@ namespace n_EventLink
                 if( EventList[ i ].Target is EventIns && EventList[ i ].EventSource != null )
                 {
                     EventIns t = ( EventIns )EventList[ i ].Target;
-                    MyFileObject s = ( MyFileObject )EventList[ i ].EventSource;
+                    MyFileObject s = EventList[ i ].EventSource;
 
                     // Keeps the handler's entry name in step with the source module's current
                     // name, as source name + "_" + event type.

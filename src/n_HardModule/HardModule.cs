@@ -475,9 +475,6 @@ public class HardModule : MyFileObject
 			TSY=MidY-(Width/2);
 		}
 
-		float rtx = SourceW / 2;
-		float rty = SourceH / 2;
-
 		System.Drawing.Drawing2D.GraphicsState gs = g.Save();
 
 		SG.Rotate(StartX + MidX,StartY + MidY,Angle);
@@ -684,7 +681,6 @@ public class HardModule : MyFileObject
 	  						MatchStr = MM.Name + "." + MM.InterfaceList[i1][2];
 	  						M=MM;
 	  						MatchIndex = i1;
-	  						IPort tp = MM.IPortList[i1];
 	  						// The link-interface ports come after the plain interfaces in
 	  						// IPortList, so they are offset by InterfaceList.Length.
 	  						Shape.DrawRectangleLine(g,InterfacePreLinkPen,
@@ -758,11 +754,6 @@ public class HardModule : MyFileObject
 		if(this.isNewTick != 0)  return;	//when new tick,only draw port,not module
 		if(this.isMousePress)	return;
 
-		//u can select any place in module
-  		int tsx = StartX + SX -4;
-  		int tsy = StartY + SY -4 - ExYHPadding;
-  		int tw = Width -1 + 8;
-  		int th = Height -1 + 8 + ExYLPadding*2;
   		VPanel.Draw(g,StartX,StartY);
 	}
 
@@ -1065,10 +1056,7 @@ public class HardModule : MyFileObject
 			{
 				if(SimList[i] != null)
 				{
-					int tx = rx;
-					int ty = ry;
-
-					if(SimList[i].UserMouseDown(tx,ty))
+					if(SimList[i].UserMouseDown(rx,ry))
 					{
 						on = true;
 						if(SimList[i].SimType == 101 || SimList[i].SimType == 102)
@@ -1223,10 +1211,7 @@ public class HardModule : MyFileObject
 			{
 				if(SimList[i] != null)
 				{
-					int tx = rx;
-					int ty = ry;
-
-					SimList[i].UserMouseMove(tx,ty);
+					SimList[i].UserMouseMove(rx,ry);
 				}
 			}
 		}

@@ -349,8 +349,8 @@ namespace n_HardModule
                 // Ends the arrow on the circle that encloses the target module instead of at its
                 // centre, moving back along the line by half the diagonal. If the pin sits on the
                 // target's centre, l is 0 and kx and ky become NaN.
-                float X = (float)(ToX - MidX);
-                float Y = (float)(ToY - MidY);
+                float X = ToX - MidX;
+                float Y = ToY - MidY;
                 double l = Math.Sqrt(X * X + Y * Y);
                 double kx = X / l;
                 double ky = Y / l;
@@ -471,7 +471,6 @@ namespace n_HardModule
                     for (int i = 0; i < Length; i++)
                     {
                         MidPort mp = this.Owner.myObjectList.GPanel.myMidPortList.GetPoint(this.MidPortIndex, i);
-                        PointF P = new PointF(StartX + mp.X, StartY + mp.Y);
                         // Tangent at waypoint i runs from the anchor before it (slot 3i+1, which
                         // is FromP2 when i is 0) to the anchor after it (slot 3i+7, which is ToP2
                         // for the last waypoint). The two control points sit a seventh of that
@@ -835,7 +834,6 @@ namespace n_HardModule
                     for (int i = 0; i < Length; i++)
                     {
                         MidPort mp = this.Owner.myObjectList.GPanel.myMidPortList.GetPoint(this.MidPortIndex, i);
-                        PointF P = new PointF(StartX + mp.X, StartY + mp.Y);
                         float dx = PList[2 + i * 3 + 4].X - PList[2 + i * 3 - 2].X;
                         float dy = PList[2 + i * 3 + 4].Y - PList[2 + i * 3 - 2].Y;
 

@@ -498,8 +498,7 @@ namespace n_MyFileObjectPanel
 		{
 			FontDialog myDialog = new FontDialog();
 			myDialog.Font=(owner as UIModule).TextFont;
-			DialogResult r=myDialog.ShowDialog();
-			if (r == DialogResult.OK)
+			if (myDialog.ShowDialog() == DialogResult.OK)
 			{
 				(owner as UIModule).TextFont=myDialog.Font;
 			}
@@ -601,8 +600,7 @@ namespace n_MyFileObjectPanel
 						warning+="否则系统将会使用全局文件路径记录, 这样会导致您的vex程序复制到其他目录后运行异常.\n";
 				MessageBox.Show(warning);
 			}
-			DialogResult r=myDialog.ShowDialog();
-			if (r == DialogResult.OK)
+			if (myDialog.ShowDialog() == DialogResult.OK)
 			{
 				// Files under the project folder are stored as paths relative to it, so the
 				// project can be moved; files elsewhere keep their full path.
@@ -727,8 +725,7 @@ namespace n_MyFileObjectPanel
 				// keep their empty entry.
 				for(int i=0;i<owner.EventList.Length;i++)
 				{
-					string s=owner.EventList[i][0];
-					if(s=="")	continue;
+					if(owner.EventList[i][0]=="")	continue;
 					owner.EventList[i][0]=owner.Name+"_"+owner.EventList[i][owner.GetLC()];
 				}
 	//---------------------------------------------------

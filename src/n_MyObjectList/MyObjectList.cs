@@ -810,7 +810,6 @@ namespace n_MyObjectList
                     for (int i = 0; i < midLength; i++)
                     {
                         MidPort m = GPanel.myMidPortList.GetPoint(SelectPort.MidPortIndex, i);
-                        PointF k = new PointF(StartX + m.X, StartY + m.Y);
 
                         // The tangent at mid point i runs from the previous anchor (b[0] when i =
                         // 0) to the next one (the mouse point b[3+3n] for the last mid point). One
