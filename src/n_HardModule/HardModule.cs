@@ -1103,7 +1103,7 @@ public class HardModule : MyFileObject
 		// offset, so subtracting them from the mouse puts the module under the cursor. The counter
 		// then falls by one on each move, and while it is above 0 the Draw methods skip this
 		// module.
-		if(this.isNewTick == 3)
+		if(this.isNewTick == MaxNewTick)
 		{
 			this.isNewTick--;
 

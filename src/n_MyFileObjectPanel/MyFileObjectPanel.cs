@@ -14,6 +14,7 @@ using n_EventIns;
 using n_CondiEndIns;
 using n_GUICommon;
 using n_EventLink;
+using n_MyObject;
 
 namespace n_MyFileObjectPanel
 {
@@ -636,7 +637,7 @@ namespace n_MyFileObjectPanel
 				EventIns t1=new EventIns();
 				// Both new nodes get isNewTick set to 3 and share the panel name found by
 				// SearchName, so they are created as one pair.
-				t1.isNewTick=3;
+				t1.isNewTick=MyObject.MaxNewTick;
 				t1.SetUserValue(GUICommon.SearchName(G.CGPanel),owner.EventList[i][0],0,0,0,true);
 				owner.myObjectList.Add(t1);
 
@@ -646,7 +647,7 @@ namespace n_MyFileObjectPanel
 
 				CondiEndIns t2=new CondiEndIns();
 				t2.SetUserValue(GUICommon.SearchName(G.CGPanel),200,280,0);
-				t2.isNewTick=3;
+				t2.isNewTick=MyObject.MaxNewTick;
 				t2.CanLinked=false;
 				t2.InsStart=t1;
 				owner.myObjectList.Add(t2);

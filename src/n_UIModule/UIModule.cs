@@ -161,7 +161,7 @@ namespace n_UIModule
 		public override int MouseMove1(int mX,int mY)
 		{
 			// 新添加的控件: SX,SY 中是抓取偏移, 首次移动时放到鼠标下并开始拖动
-			if(isNewTick==3)
+			if(isNewTick==MaxNewTick)
 			{
 				isNewTick--;
 				isMousePress=true;
