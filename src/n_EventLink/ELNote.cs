@@ -19,11 +19,11 @@ namespace n_EventLink
         public MyFileObject EventSource;
         public MyObject Target;
 
-        public ELNote( string mN, string eN, string tN )
+        public ELNote( string moduleName, string innerName, string targetName )
         {
-            ModuleName = mN;
-            InnerName = eN;
-            TargetName = tN;
+            ModuleName = moduleName;
+            InnerName = innerName;
+            TargetName = targetName;
 
             EventSource = null;
             Target = null;
