@@ -701,11 +701,11 @@ public class HardModule : MyFileObject
 
 		for(int i = 0; i < PORTList.Length; i++)
 		{
-			PORTList[i].Draw3(g, StartX, StartY);
+			PORTList[i].DrawPin(g, StartX, StartY);
 		}
 		for(int i = 0; i < ZWireList.Length; i++)
 		{
-			ZWireList[i].Draw3(g, StartX, StartY);
+			ZWireList[i].DrawPin(g, StartX, StartY);
 		}
 
 		if(!(myObjectList.isModuleLib))
@@ -726,11 +726,11 @@ public class HardModule : MyFileObject
 
 		for(int i = 0; i < PORTList.Length; i++)
 		{
-   			PORTList[i].Draw2(g, myObjectList, StartX, StartY);	//line & string
+   			PORTList[i].DrawWire(g, myObjectList, StartX, StartY);	//line & string
 		}
 		for(int i = 0; i < ZWireList.Length; i++)
 		{
-   			ZWireList[i].Draw2(g, myObjectList, StartX, StartY);	//line & string
+   			ZWireList[i].DrawWire(g, myObjectList, StartX, StartY);	//line & string
 		}
 	}
 

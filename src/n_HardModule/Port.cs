@@ -337,7 +337,7 @@ namespace n_HardModule
 
         private static Random R;
 
-        public void Draw2(Graphics g, n_MyObjectList.MyObjectList myObjectList, int StartX, int StartY)
+        public void DrawWire(Graphics g, n_MyObjectList.MyObjectList myObjectList, int StartX, int StartY)
         {
             float MidX = this.Owner.MidX + this.X;
             float MidY = this.Owner.MidY + this.Y;
@@ -615,7 +615,7 @@ namespace n_HardModule
             }
         }
 
-        public void Draw3(Graphics g, int StartX, int StartY)
+        public void DrawPin(Graphics g, int StartX, int StartY)
         {
             // Unlike the wire code this uses SX plus half the size as the centre, so it gives the
             // same point only when MidX and MidY are defined that way.
@@ -776,7 +776,7 @@ namespace n_HardModule
 
         /// <summary>
         /// Draws each wire with a thick pen in a colour that identifies it, using the same curve as
-        /// Draw2, so a pixel read back from this layer tells which port owns the wire under the
+        /// DrawWire, so a pixel read back from this layer tells which port owns the wire under the
         /// mouse. Both curve constructions must stay the same.
         /// </summary>
         public void DrawLineIndex(Graphics g, n_MyObjectList.MyObjectList myObjectList, int StartX, int StartY)
@@ -1223,7 +1223,7 @@ namespace n_HardModule
         }
         /// <summary>
         /// The inner rectangle that GetInnerArea gives is the GetArea size minus 4 on each axis, scaled
-        /// the same way. Draw3 fills it after the full area, so it stays centred inside it.
+        /// the same way. DrawPin fills it after the full area, so it stays centred inside it.
         /// </summary>
         private Size GetInnerArea()
         {
