@@ -1099,7 +1099,7 @@ public class HardModule : MyFileObject
 	{
 		if(PackHid)	return 0;
 
-		// isNewTick == 3 is the first move after a new module is placed. SX and SY hold the grab
+		// isNewTick == MaxNewTick is the first move after a new module is placed. SX and SY hold the grab
 		// offset, so subtracting them from the mouse puts the module under the cursor. The counter
 		// then falls by one on each move, and while it is above 0 the Draw methods skip this
 		// module.

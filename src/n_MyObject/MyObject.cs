@@ -66,8 +66,8 @@ namespace n_MyObject
         }
 		
 		/// <summary>
-		/// DebugLength sizes the ring buffer read by GetDebugData; the plot reads 201 of its
-		/// samples.
+		/// MaxNewTick is where a new object's placement countdown starts. DebugLength sizes the
+		/// ring buffer read by GetDebugData; the plot reads 201 of its samples.
 		/// </summary>
 		public const int MaxNewTick = 3;
 		public const int DebugLength = 400;
