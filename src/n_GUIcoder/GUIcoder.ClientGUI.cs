@@ -16,6 +16,11 @@ namespace n_GUIcoder
 {
 public static partial class GUIcoder
 {
+//控件文字写进生成代码的字符串常量时, 转义其中的 \ 和 "
+static string EscapeText( string s )
+{
+	return s.Replace( "\\" , "\\\\" ).Replace( "\"" , "\\\"" );
+}
 /// <summary>
 /// Builds the client start-up code and returns it, or returns null when no communication channel
 /// exists. The ID constants go into ClientCode and the channel name into ClientChannelName.
@@ -164,7 +169,7 @@ static string ConvertClientGUI( int ChipIndex , MyObjectList ml , ref string Cli
 			OutCode += "\t" + m.Name + ".背景颜色 = " + m.BackColor.ToArgb() + ";\n";
 
 			// An empty title falls back to the file name.
-			if( m.Text != "" ) PanelEvent += "\t" + m.Name + ".设置标题_( \"" + m.Text.Replace( "\\" , "\\\\" ).Replace( "\"" , "\\\"" ) + "\" );\n";
+			if( m.Text != "" ) PanelEvent += "\t" + m.Name + ".设置标题_( \"" + EscapeText( m.Text ) + "\" );\n";
 			else PanelEvent += "\t" + m.Name + ".设置标题_( \"" + G.ccode.FileName + "\" );\n";
 
 			if( m.ExtendValue != "" )
@@ -192,7 +197,7 @@ static string ConvertClientGUI( int ChipIndex , MyObjectList ml , ref string Cli
 			OutCode += "\t" + m.Name + ".背景颜色 = " + m.BackColor.ToArgb() + ";\n";
 			OutCode += "\t" + m.Name + ".文字颜色 = " + m.ForeColor.ToArgb() + ";\n";
 
-			PanelEvent += "\t" + m.Name + ".设置内容_( \"" + m.Text.Replace( "\\" , "\\\\" ).Replace( "\"" , "\\\"" ) + "\" );\n";
+			PanelEvent += "\t" + m.Name + ".设置内容_( \"" + EscapeText( m.Text ) + "\" );\n";
 			PanelEvent += "\t" + m.Name + ".设置字体_( \"" + Common.GetStringFromFont( m.TextFont ) + "\" );\n";
 		}
 
@@ -206,7 +211,7 @@ static string ConvertClientGUI( int ChipIndex , MyObjectList ml , ref string Cli
 			OutCode += "\t" + m.Name + ".背景颜色 = " + m.BackColor.ToArgb() + ";\n";
 			OutCode += "\t" + m.Name + ".文字颜色 = " + m.ForeColor.ToArgb() + ";\n";
 
-			PanelEvent += "\t" + m.Name + ".设置内容_( \"" + m.Text.Replace( "\\" , "\\\\" ).Replace( "\"" , "\\\"" ) + "\" );\n";
+			PanelEvent += "\t" + m.Name + ".设置内容_( \"" + EscapeText( m.Text ) + "\" );\n";
 			PanelEvent += "\t" + m.Name + ".设置字体_( \"" + Common.GetStringFromFont( m.TextFont ) + "\" );\n";
 		}
 
@@ -231,7 +236,7 @@ static string ConvertClientGUI( int ChipIndex , MyObjectList ml , ref string Cli
 			OutCode += "\t" + m.Name + ".背景颜色 = " + m.BackColor.ToArgb() + ";\n";
 			OutCode += "\t" + m.Name + ".文字颜色 = " + m.ForeColor.ToArgb() + ";\n";
 
-			PanelEvent += "\t" + m.Name + ".设置内容_( \"" + m.Text.Replace( "\\" , "\\\\" ).Replace( "\"" , "\\\"" ) + "\" );\n";
+			PanelEvent += "\t" + m.Name + ".设置内容_( \"" + EscapeText( m.Text ) + "\" );\n";
 			PanelEvent += "\t" + m.Name + ".设置字体_( \"" + Common.GetStringFromFont( m.TextFont ) + "\" );\n";
 		}
 
@@ -245,7 +250,7 @@ static string ConvertClientGUI( int ChipIndex , MyObjectList ml , ref string Cli
 			OutCode += "\t" + m.Name + ".背景颜色 = " + m.BackColor.ToArgb() + ";\n";
 			OutCode += "\t" + m.Name + ".文字颜色 = " + m.ForeColor.ToArgb() + ";\n";
 
-			PanelEvent += "\t" + m.Name + ".设置内容_( \"" + m.Text.Replace( "\\" , "\\\\" ).Replace( "\"" , "\\\"" ) + "\" );\n";
+			PanelEvent += "\t" + m.Name + ".设置内容_( \"" + EscapeText( m.Text ) + "\" );\n";
 			PanelEvent += "\t" + m.Name + ".设置字体_( \"" + Common.GetStringFromFont( m.TextFont ) + "\" );\n";
 		}
 
@@ -277,7 +282,7 @@ static string ConvertClientGUI( int ChipIndex , MyObjectList ml , ref string Cli
 			OutCode += "\t" + m.Name + ".背景颜色 = " + m.BackColor.ToArgb() + ";\n";
 			OutCode += "\t" + m.Name + ".文字颜色 = " + m.ForeColor.ToArgb() + ";\n";
 
-			PanelEvent += "\t" + m.Name + ".设置内容_( \"" + m.Text.Replace( "\\" , "\\\\" ).Replace( "\"" , "\\\"" ) + "\" );\n";
+			PanelEvent += "\t" + m.Name + ".设置内容_( \"" + EscapeText( m.Text ) + "\" );\n";
 			PanelEvent += "\t" + m.Name + ".设置字体_( \"" + Common.GetStringFromFont( m.TextFont ) + "\" );\n";
 		}
 
