@@ -78,6 +78,30 @@ public class ImageEditTests
 		}
 	}
 
+	// 打开 of another picture through the file dialog; 撤销 then keeps it and brings back no snapshot of the earlier one
+	[Fact]
+	public void UndoAfterOpenKeepsTheOpenedPicture()
+	{
+		string other = Tmp();
+		using(Bitmap b = new Bitmap(10, 6)) {
+			using(Graphics g = Graphics.FromImage(b)) g.Clear(Color.Blue);
+			b.Save(other);
+		}
+		using(Form1 f = Open(Tmp(), 1, out ImageEditPanel p)) {
+			Mouse(p, "OnMouseDown", MouseButtons.Left, 0, 0);
+			var t = new Timer { Interval = 100 };
+			t.Tick += (s, e) => { foreach(Form d in Application.OpenForms.Cast<Form>().Where(d => d.Modal).ToList()) {
+				d.Controls.OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = other;
+				((Button)d.AcceptButton).PerformClick(); } };
+			t.Start();
+			Click(f, "打开");
+			t.Dispose();
+			Click(f, "撤销");
+			Assert.Equal(10, p.BackBitmap.Width);
+			Assert.Equal(Color.Blue.ToArgb(), p.BackBitmap.GetPixel(0, 0).ToArgb());
+		}
+	}
+
 	[Fact]
 	public void PanelPaintsBeforeAPictureIsSet()
 	{

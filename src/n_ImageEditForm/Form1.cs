@@ -67,6 +67,8 @@ namespace n_ImageEditForm
 		void Open(string path)
 		{
 			using(Image img = Image.FromFile(path)) EditPanel.SetImage(new Bitmap(img));
+			// 撤销只退回本图片的修改, 之前图片的快照清掉
+			Array.Clear(EditPanel.UndoList, 0, EditPanel.UndoList.Length);
 			FilePath = path;
 			Text = "ImageEdit - " + path;
 			EditPanel.isRol = false;

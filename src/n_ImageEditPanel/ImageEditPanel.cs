@@ -28,7 +28,7 @@ namespace n_ImageEditPanel
 		
 		private bool LeftisPress;
 		
-		Bitmap[] UndoList;
+		public Bitmap[] UndoList;
 		int UndoIndex;
 		
 		public Bitmap BackBitmap;
